@@ -673,7 +673,7 @@ public class AnalyticsManager : MonoBehaviour
             googleAnalytics.LogEvent(new EventHitBuilder().SetEventCategory("set_dimension").SetEventAction("null").SetCustomDimension(2, "false"));
             FirebaseAnalytics.SetUserProperty("first_daily", "failed");
         }
-        else if (firstDailyState == FirstDailyState.Failed)
+        else if (firstDailyState == FirstDailyState.Cleared)
         {
             googleAnalytics.LogEvent(new EventHitBuilder().SetEventCategory("set_dimension").SetEventAction("null").SetCustomDimension(2, "true"));
             FirebaseAnalytics.SetUserProperty("first_daily", "cleared");

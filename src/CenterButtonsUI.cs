@@ -115,7 +115,7 @@ public class CenterButtonsUI : BaseUI
             PlayButton.button.gameObject.SetActive(playButtonActive);
 
 
-            if (info.mode == GameMode.Challenge)
+            if (info.mode == GameMode.Tutorial)
             {
                 PlayButton.ShowAnim();
             }
@@ -218,7 +218,7 @@ public class CenterButtonsUI : BaseUI
         {
             DailyPuzzleButton.SetShine(true);
         }
-        else if (info.mode == GameMode.Challenge)
+        else if (info.mode == GameMode.Tutorial)
             PlayButton.SetShine(true);
         else if (info.mode == GameMode.Main)
         { 
@@ -241,14 +241,14 @@ public class CenterButtonsUI : BaseUI
     }
     public void UpdatePlayButtonIcon(StageInfo info)
     {
-        // A Main stage in any state other than Play or Ad leaves the icons and interactability as
+        // A Main stage in any state other than Free or Ad leaves the icons and interactability as
         // they were.
         if (info.mode == GameMode.Main)
         {
             var stageSet = StageManager.Instance.GetStageSet(info.SetName);
             var stageState = StageManager.Instance.GetStageState(stageSet, info.StageIdx);
 
-            if (stageState == StageManager.StageState.Play)
+            if (stageState == StageManager.StageState.Free)
             {
                 PlayIcon.SetActive(true);
                 PlayLockIcon.SetActive(false);

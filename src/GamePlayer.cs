@@ -1459,8 +1459,9 @@ public class GamePlayer : MonoBehaviour {
             int currentPos = Int3.Dot(selectedBlock.Direction, poss[poss.Count - 1]);
 
             // The selection fields are reset before Finish runs. Finish then sees no selected
-            // block and does not call ReleaseSelectedBlock again.
-            if (currentPos == goalPos - 1)
+            // block and does not call ReleaseSelectedBlock again. The last hint move pushes the
+            // block one cell further, so a cell at or past the wall finishes.
+            if (currentPos >= goalPos - 1)
             {
                 isFinish = true;
             }
@@ -1483,7 +1484,7 @@ public class GamePlayer : MonoBehaviour {
     {
         // The world point is mapped into stage-local space before it is converted to a grid cell.
         // Blocks are then searched linearly for that cell.
-        position = (Quaternion.Inverse(stageParent.rotation) * position - stageParent.position);
+        position = Quaternion.Inverse(stageParent.rotation) * (position - stageParent.position) / stageParent.localScale.x;
         Int3 b = BlockHelper.WorldPosToblockpos(stageData.size, position, BlockScale);
         for (int i = 0; i < blocks.Count; i++)
         {

@@ -152,7 +152,7 @@ void OnDestroy()
 
 	
 	/// <summary>
-	/// The stage starts only when its state is Purchased. Ad-locked stages are left to
+	/// The stage starts only when its state is Free. Ad-locked stages are left to
 	/// OnClickedLockedStagePlayAdButton, and other states do nothing.
 	/// </summary>
 	public void Play()
@@ -175,7 +175,7 @@ void OnDestroy()
 		if(Game)
 		{
 			StageManager.StageState state = StageManager.Instance.GetStageState(Game.StageInfo);
-			if (state == StageManager.StageState.Purchased)
+			if (state == StageManager.StageState.Free)
 			{
 				// The UI switches to the game only when Game.Play reports success, so a failed
 				// start leaves the main screen as it is.
@@ -848,7 +848,7 @@ void OnDestroy()
 	/// new one is added only if the panel's current state differs, so a hide queued against a show
 	/// of a visible panel cancels to nothing.
 	/// </summary>
-	public void AddUIAnimation(BaseUI ui, float delay, bool isShow, bool isAnim)
+	public void AddUIAnimation(BaseUI ui, float delay, bool isShow = true, bool isAnim = true)
 	{
 		for(int i=0; i<uiAnims.Count; i++)
 		{

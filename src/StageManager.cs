@@ -231,12 +231,12 @@ public class StageManager : MonoBehaviour
     }
 
     /// <summary>
-    /// string.GetHashCode is not guaranteed stable across runtimes or processes, so the same date
-    /// may map to a different puzzle on another platform or build. Throws if DailyPuzzleSet has no
-    /// stages.
+    /// The hash is built from the date string's characters, so a date maps to the same puzzle on
+    /// every launch and platform. Throws if DailyPuzzleSet has no stages.
     /// </summary>
     public int IdxForDailyPuzzle(string dateStr) {
-        int hash = dateStr.GetHashCode ();
+        int hash = 0;
+        foreach (char c in dateStr) hash = hash * 31 + c;
         // Mathf.Abs of int.MinValue overflows and stays negative, which would give a negative
         // index.
         return Mathf.Abs (hash) % DailyPuzzleSet.stages.Count;

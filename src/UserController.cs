@@ -23,4 +23,15 @@ public class UserController
         NetworkManager.Instance.SendGetRequest(string.Format("{0}/version", BASE_URL), successDel, failDel);
     }
     
+    public static void DailyRecord(pDailyRecord param, NetworkManager.RequestSuccessDelegate successDel, NetworkManager.RequestFailDelegate failDel)
+    {
+        string json = JsonUtility.ToJson(param);
+        NetworkManager.Instance.SendPostRequest(string.Format("{0}/daily/record", BASE_URL), json, successDel, failDel);
+    }
+
+    public static void DailyRank(pDailyRank param, NetworkManager.RequestSuccessDelegate successDel, NetworkManager.RequestFailDelegate failDel)
+    {
+        string json = JsonUtility.ToJson(param);
+        NetworkManager.Instance.SendPostRequest(string.Format("{0}/daily/rank", BASE_URL), json, successDel, failDel);
+    }
 }

@@ -1,0 +1,101 @@
+// Stand-in for Unity's WWW: an HTTP request sent in the background with HttpClient to EngineHost.ServerBaseUrl (never to the host the URL names); header names are upper-cased as Unity does.
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+    public class WWW : CustomYieldInstruction, IDisposable
+    {
+        static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+
+        volatile bool done;
+        string m_Error;
+        byte[] m_Bytes = new byte[0];
+        Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>();
+
+        public string url { get; private set; }
+        public bool isDone { get { return done; } }
+        public override bool keepWaiting { get { return !done; } }
+        public string error { get { return m_Error; } }
+        public byte[] bytes { get { return m_Bytes; } }
+        public int bytesDownloaded { get { return m_Bytes.Length; } }
+        public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
+        public Dictionary<string, string> responseHeaders { get { return m_ResponseHeaders; } }
+        public float progress { get { return done ? 1f : 0f; } }
+        public float uploadProgress { get { return done ? 1f : 0f; } }
+        public Texture2D texture { get { return new Texture2D(2, 2); } }
+
+        public WWW(string url) : this(url, null, null) { }
+        public WWW(string url, byte[] postData) : this(url, postData, null) { }
+        public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
+        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+        {
+            this.url = url;
+            string method = postData != null ? "POST" : "GET";
+            string actual = Redirect(url);
+            Debug.Log("[WWW] " + method + " " + url + " -> " + (actual ?? "(no server)"));
+            if (actual == null) { m_Error = "no server"; done = true; return; }
+            Task.Run(() => Send(method, actual, postData, headers));
+        }
+
+        static string Redirect(string url)
+        {
+            string baseUrl = EngineHost.ServerBaseUrl;
+            if (string.IsNullOrEmpty(baseUrl)) return null;
+            string pathAndQuery = Uri.TryCreate(url, UriKind.Absolute, out Uri u) ? u.PathAndQuery : "/" + url.TrimStart('/');
+            return baseUrl.TrimEnd('/') + pathAndQuery;
+        }
+
+        async Task Send(string method, string actual, byte[] postData, Dictionary<string, string> headers)
+        {
+            try
+            {
+                var req = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, actual);
+                if (postData != null)
+                {
+                    req.Content = new ByteArrayContent(postData);
+                    req.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
+                }
+                if (headers != null)
+                    foreach (var h in headers)
+                    {
+                        if (req.Content != null && h.Key.StartsWith("Content-", StringComparison.OrdinalIgnoreCase))
+                        {
+                            req.Content.Headers.Remove(h.Key);
+                            req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+                        }
+                        else req.Headers.TryAddWithoutValidation(h.Key, h.Value);
+                    }
+                using (HttpResponseMessage res = await client.SendAsync(req))
+                {
+                    var rh = new Dictionary<string, string>();
+                    rh["STATUS"] = "HTTP/" + res.Version.ToString(2) + " " + (int)res.StatusCode + " " + res.ReasonPhrase;
+                    foreach (var h in res.Headers) rh[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
+                    foreach (var h in res.Content.Headers) rh[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
+                    m_Bytes = await res.Content.ReadAsByteArrayAsync();
+                    m_ResponseHeaders = rh;
+                    if (!res.IsSuccessStatusCode) m_Error = (int)res.StatusCode + " " + res.ReasonPhrase;
+                }
+            }
+            catch (Exception e) { m_Error = e.InnerException != null ? e.InnerException.Message : e.Message; }
+            finally { done = true; }
+        }
+
+        public void Dispose() { }
+
+        public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? ""); }
+        public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s ?? ""); }
+    }
+
+    public class WWWForm
+    {
+        readonly List<string> fields = new List<string>();
+        public void AddField(string fieldName, string value) { fields.Add(Uri.EscapeDataString(fieldName) + "=" + Uri.EscapeDataString(value ?? "")); }
+        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
+        public Dictionary<string, string> headers { get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; } }
+        public byte[] data { get { return Encoding.UTF8.GetBytes(string.Join("&", fields)); } }
+    }
+}
