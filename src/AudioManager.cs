@@ -61,7 +61,7 @@ public class AudioManager : MonoBehaviour
             }
             else
             {
-                bgmSource.Stop();
+                StopSource();
             }
         }
     }
@@ -204,6 +204,13 @@ public class AudioManager : MonoBehaviour
     {
         StopBGMAfter();
         currentBGM = null;
+        StopSource();
+    }
+
+    void StopSource()
+    {
+        if (bgmSource.isPlaying)
+            Debug.Log("[Audio] bgm stop");
         bgmSource.Stop();
     }
 

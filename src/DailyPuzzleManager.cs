@@ -11,21 +11,15 @@ public static class DailyPuzzleManager
     static readonly string DailyScoreKeyFormat = "DAILY_SCORE_{0}";
     static readonly string DailyClearTotalKey = "DAILY_CLEAR_TOTAL";
 
-    /// <summary>
-    /// A puzzle whose best solution takes this many moves or more is Hard.
-    /// </summary>
+    // A puzzle whose best solution takes this many moves or more is Hard.
     static readonly int HardMoveCut = 15;
 
     static readonly string ShareTextKey = "DAILY_SHARE_TEXT";
 
-    /// <summary>
-    /// 100 minutes in hundredths of a second; a slower time is kept as no record.
-    /// </summary>
+    // 100 minutes in hundredths of a second; a slower time is kept as no record.
     public static int DailyPuzzleScoreMax { get { return 100 * 60 * 100; } }
 
-    /// <summary>
-    /// Three stages with three stars, or every stage of THE EARTH with one, opens the daily puzzle.
-    /// </summary>
+    // Three stages with three stars, or every stage of THE EARTH with one.
     public static int DailyPuzzleOpenStarCut { get { return 9; } }
 
     static int score;
@@ -83,10 +77,6 @@ public static class DailyPuzzleManager
         }
     }
 
-    /// <summary>
-    /// Set by GamePlayer.Finish on the clear that opens the daily puzzle, cleared once the unlock
-    /// has been shown.
-    /// </summary>
     public static bool DailyPuzzleOpenNow { get; set; }
 
     /// <summary>
@@ -139,8 +129,7 @@ public static class DailyPuzzleManager
     static void LoadScore()
     {
         score = PlayerPrefs.GetInt(string.Format(DailyScoreKeyFormat, TodayStr), DailyPuzzleScoreMax);
-        if (ScoreChanged != null)
-            ScoreChanged();
+        ScoreChanged?.Invoke();
     }
 
     public static void ClearDailyPuzzle(string dateStr)
@@ -186,8 +175,7 @@ public static class DailyPuzzleManager
         {
             score = newScore;
             PlayerPrefs.SetInt(string.Format(DailyScoreKeyFormat, dateStr), score);
-            if (ScoreChanged != null)
-                ScoreChanged();
+            ScoreChanged?.Invoke();
         }
 
         pDailyRecord record = new pDailyRecord();
@@ -203,8 +191,7 @@ public static class DailyPuzzleManager
         {
             Debug.Log("daily record send error : " + error);
             ShowErrorPopup(CommonPopupUI.ErrorFailSendRecordStrKey);
-            if (failDel != null)
-                failDel();
+            failDel?.Invoke();
         });
     }
 
@@ -219,8 +206,7 @@ public static class DailyPuzzleManager
         {
             pDailyRank answer = JsonUtility.FromJson<pDailyRank>(response);
             SetRank(answer.Rank, answer.TotalCount, answer.ClearCount, answer.WorldAverage, answer.FirstScore);
-            if (successDel != null)
-                successDel();
+            successDel?.Invoke();
         }, (error) =>
         {
             Debug.Log("daily rank update error : " + error);
@@ -235,36 +221,19 @@ public static class DailyPuzzleManager
 
     static void SetRank(int newRank, int newTotalCount, int newClearCount, int newWorldAverage, int newFirstScore)
     {
-        if (rank != newRank)
-        {
-            rank = newRank;
-            if (RankChanged != null)
-                RankChanged();
-        }
-        if (totalCount != newTotalCount)
-        {
-            totalCount = newTotalCount;
-            if (TotalCountChanged != null)
-                TotalCountChanged();
-        }
-        if (clearCount != newClearCount)
-        {
-            clearCount = newClearCount;
-            if (ClearCountChanged != null)
-                ClearCountChanged();
-        }
-        if (worldAverage != newWorldAverage)
-        {
-            worldAverage = newWorldAverage;
-            if (WorldAverageChanged != null)
-                WorldAverageChanged();
-        }
-        if (firstScore != newFirstScore)
-        {
-            firstScore = newFirstScore;
-            if (FirstScoreChanged != null)
-                FirstScoreChanged();
-        }
+        Set(ref rank, newRank, RankChanged);
+        Set(ref totalCount, newTotalCount, TotalCountChanged);
+        Set(ref clearCount, newClearCount, ClearCountChanged);
+        Set(ref worldAverage, newWorldAverage, WorldAverageChanged);
+        Set(ref firstScore, newFirstScore, FirstScoreChanged);
+    }
+
+    static void Set(ref int field, int value, Action changed)
+    {
+        if (field == value)
+            return;
+        field = value;
+        changed?.Invoke();
     }
 
     static void ShowErrorPopup(string strKey)
@@ -275,9 +244,6 @@ public static class DailyPuzzleManager
         }
     }
 
-    /// <summary>
-    /// The daily achievements reached by the clears so far and the ranking just received.
-    /// </summary>
     public static void CheckRecordAchievement()
     {
         int clears = PlayerPrefs.GetInt(DailyClearTotalKey, 0);

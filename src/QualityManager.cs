@@ -48,6 +48,7 @@ public class QualityManager
     /// </summary>
     public static void SetQuality(Quality q)
     {
+        QualityLevel = q;
         if (q == Quality.Low)
         {
             GameManager.Instance.SetAOEnable(false);
@@ -65,7 +66,6 @@ public class QualityManager
             // quality list needs at least three entries.
             QualitySettings.SetQualityLevel(2);
         }
-        QualityLevel = q;
         AnalyticsManager.Instance.Firebase_UserProperties("graphic", q.ToString().ToLower());
     }
 	#endregion

@@ -65,6 +65,7 @@ public static class HostRun
         finally
         {
             if (running != null) running.Dispose();
+            try { if (Directory.Exists(temp)) Directory.Delete(temp, true); } catch (IOException) { }
         }
     }
 

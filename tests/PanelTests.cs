@@ -156,13 +156,16 @@ public class PanelTests
         return t;
     }
 
+    // The present button's time left, just after the period began (the synced clock may trail by a second).
+    const string AlmostFullPeriod = @"^(3:5\d|4:00):\d\d$";
+
     [Fact]
     public void AFullGiftBoxGivesHintsAndUndosAndSchedulesTheReminderButNotBeforeItsPeriod()
     {
         string dir = Player();
         string early = Run(dir, "wait 4", "show", Present, "wait 1", Box, "wait 1", Escape, "wait 1", Shop, "wait 1", "show");
         string[] shows = Shows(early);
-        Assert.Matches(@"^[0-3]:\d\d:\d\d$", Text(shows[0], "TimeText"));
+        Assert.Matches(AlmostFullPeriod, Text(shows[0], "TimeText"));
         // Before the period is up the box gives nothing.
         Assert.Contains("[Firebase] LogEvent gift_popup", early);
         Assert.DoesNotContain("gift_available", early);
@@ -179,7 +182,7 @@ public class PanelTests
 
         Assert.Equal("GET", Text(shows[0], "TimeText"));
         Assert.Contains("[Firebase] LogEvent gift_open hint=1 undo=2 value=3", full);
-        Assert.Matches(@"^3:5\d:\d\d$", Text(shows[1], "TimeText"));
+        Assert.Matches(AlmostFullPeriod, Text(shows[1], "TimeText"));
         Match m = Regex.Match(full, @"\[Notifications\] scheduled 'Gift' at (\S+ \S+)");
         Assert.True(m.Success);
         DateTime at = DateTime.Parse(m.Groups[1].Value);
@@ -217,6 +220,7 @@ public class PanelTests
 
         string high = output.Substring(output.IndexOf("> " + Graphics));
         Assert.Matches(@"\[Camera\] AO on[\s\S]*\[QualitySettings\] level 2[\s\S]*\[Camera\] AO off[\s\S]*\[QualitySettings\] level 0", high);
+        Assert.Contains("[Audio] bgm stop", output.Substring(output.IndexOf("> " + Music)));
         // Sound off: the clicks after it make no sound.
         string afterSound = output.Substring(output.IndexOf("> " + Sound) + Sound.Length + 2);
         Assert.DoesNotContain("[Audio] se", afterSound);
@@ -233,7 +237,7 @@ public class PanelTests
 
         // A restart keeps Korean, the music off and the sound off.
         string again = Run(dir, "wait 4", "show", Options, "wait 2", "show");
-        Assert.DoesNotContain("[Audio] bgm", again);
+        Assert.DoesNotContain("[Audio] bgm MainUIBGM", again);
         Assert.DoesNotContain("[Audio] se ButtonSounds", again);
         Assert.Equal("지구 1", Text(Shows(again)[0], "TitleText"));
         Assert.Equal("데일리", Text(Shows(again)[0], "TextDaily"));
