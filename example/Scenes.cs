@@ -254,6 +254,8 @@ namespace Example
             center.AddClip(SwitchClip(0.5f, "PlayButton/Button", false, "DailyBackButton/Button", true), "Move_Daily");
             center.AddClip(SwitchClip(0.5f, "PlayButton/Button", false, "DailyBackButton/Button", true,
                 "DailyPuzzleButton/Button", false, "DailyResetButton/Button", true), "Move_Daily2");
+            // The daily button's first appearance, after the unlock popup.
+            ButtonAnimation(main.CenterButtons.DailyPuzzleButton.gameObject).AddClip(SwitchClip(0.5f, "Button", true), "Daily_FirstAppear");
             // The in-game stores (BaseUI) find their clips by the names' ends.
             foreach (IngameStoreUI store in new[] { main.HintStore, main.UndoStore })
             {

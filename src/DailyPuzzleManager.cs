@@ -12,7 +12,7 @@ public static class DailyPuzzleManager
     static readonly string DailyClearTotalKey = "DAILY_CLEAR_TOTAL";
 
     // A puzzle whose best solution takes this many moves or more is Hard.
-    static readonly int HardMoveCut = 15;
+    static readonly int HardMoveCut = 10;
 
     static readonly string ShareTextKey = "DAILY_SHARE_TEXT";
 

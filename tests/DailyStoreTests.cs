@@ -60,6 +60,122 @@ public class DailyStoreTests
         }
     }
 
+    // ---------------------------------------------------------------- scenarios through the host
+
+    /// <summary>A player's data folder as the game keeps it: tutorial done, each "stage+k" cleared in its best moves + k.</summary>
+    static string SeedPlayer(int stageIndex, params string[] records)
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "dailystore-" + Guid.NewGuid().ToString("N"));
+        var data = new UserData.SaveData { tutorialStep = 2 };
+        foreach (string r in records)
+        {
+            string[] nameExtra = r.Split('+');
+            int move = Stage("TheEarth", nameExtra[0]).GetProperty("move").GetInt32() + int.Parse(nameExtra[1]);
+            data.stages.Add(new UserData.StageRecord { name = nameExtra[0], clear = true, played = true, move = move });
+        }
+        WithPrefs(dir, () =>
+        {
+            PlayerPrefs.SetString(UserDataSaveLoad.UserDataKey, JsonUtility.ToJson(data));
+            PlayerPrefs.SetString("LAST_STAGE_SET", "THE EARTH");
+            PlayerPrefs.SetInt("LAST_STAGE_INDEX", stageIndex);
+        });
+        return dir;
+    }
+
+    static void WithPrefs(string dir, Action set)
+    {
+        string old = EngineHost.DataFolder;
+        EngineHost.DataFolder = dir;
+        EngineHost.Reset();
+        set();
+        EngineHost.DataFolder = old;
+        EngineHost.Reset();
+    }
+
+    static JsonElement Stage(string set, string name)
+    {
+        string file = Path.Combine(AppContext.BaseDirectory, "Data", "Stages", set + ".json");
+        foreach (JsonElement stage in JsonDocument.Parse(File.ReadAllText(file)).RootElement.GetProperty("stages").EnumerateArray())
+            if (stage.GetProperty("name").GetString() == name) return stage;
+        throw new ArgumentException(name);
+    }
+
+    static string Solve(string set, string name)
+    {
+        var script = new StringBuilder();
+        foreach (JsonElement m in Stage(set, name).GetProperty("solution").EnumerateArray())
+            script.AppendFormat("move {0} {1}\nwait 1\n", m.GetProperty("index").GetInt32(), m.GetProperty("delta").GetInt32());
+        return script.ToString();
+    }
+
+    const string Center = "Canvas/MainUI/CenterButtons/";
+
+    [Fact]
+    public void Issue7_TheClearThatReachesTheCutOpensTheDailyWhoseClearIsRankedByTheServer()
+    {
+        // 3 + 3 + 2 stars: the first stage's clear in its best moves reaches the cut of 9.
+        string dir = SeedPlayer(0, "earth_02+0", "earth_03+0", "earth_04+1");
+        string unlock = HostRun.Run("wait 4\nclick " + Center + "PlayButton/Button\nwait 2\n" + Solve("TheEarth", "earth_01") +
+            "wait 5\nclick Canvas/MainUI/resultUI/NextButton/Button\nwait 3\nshow\nquit", dir);
+        Assert.Contains("[Firebase] LogEvent daily_unlocked", unlock);
+        Assert.Contains("DailyUnlockPopupUI Canvas/MainUI/DailyUnlockPopupUI", unlock);
+
+        // Today's board, as if left after a give-up: the target alone, two cells from the exit.
+        string today = DateTime.Now.ToString("yyyyMMdd");
+        var board = new StageData();
+        board.Load("....\t....\t....\t....\n....\t....\t....\t....\n....\t....\t....\t....\n**..\t....\t....\t....\n");
+        WithPrefs(dir, () => StageManager.SaveDailyPuzzleRemainStage(today, board.Save()));
+
+        string daily = HostRun.Run("wait 3\nclick " + Center + "DailyPuzzleButton/Button\nwait 6\nshow\nclick " + Center +
+            "DailyPuzzleButton/Button\nwait 3\nmove 0 2\nwait 8\nclick Canvas/MainUI/dailyResultUI/ShareButton/Button\n" +
+            "click Canvas/MainUI/dailyResultUI/CheckButton/Button\nwait 3\nshow\nquit", dir);
+        string panel = daily.Substring(daily.IndexOf("> show"));
+        Assert.Matches("InfoDifficultyText: \"(NORMAL|HARD)\"", panel);
+        Assert.Contains("TimeText: \"-\"", panel);
+        Assert.Contains("/daily/record", daily);
+        Assert.Contains("[GIF] share ", daily);
+        Assert.True(File.Exists(Path.Combine(dir, string.Format(RushHourHelper.DailyGifFilenameFormat, today))));
+        string result = daily.Substring(daily.LastIndexOf("> show"));
+        Assert.Contains("WorldRankText: \"1\"", result);
+        Assert.Contains("PercentageText: \"100%\"", result);
+        Assert.Matches("  TimeText: \"00:0\\d<size=30>", result);
+    }
+
+    [Fact]
+    public void Issue8_AnUnpaidStoreRefusesEveryPurchaseAndNothingIsKept()
+    {
+        string dir = SeedPlayer(0);
+        string store = HostRun.Run("wait 4\nclick Canvas/MainUI/CommonButtons/ShopButton/Button\nwait 2\n" +
+            "click Canvas/MainUI/StoreUI/AllThemeButton/Button\nwait 1\nshow\nclick Canvas/MainUI/CommonPopupUI/SingleOKButton/Button\n" +
+            "click Canvas/MainUI/StoreUI/AdFreeButton/Button\nwait 1\nclick Canvas/MainUI/CommonPopupUI/SingleOKButton/Button\n" +
+            "click Canvas/MainUI/TitleUI/backButton/Button\nwait 2\nshow\nquit", dir);
+        Assert.Contains("[AdMob] banner shown", store);
+        Assert.Contains("[Store] purchase all_theme refused", store);
+        Assert.Contains("[Store] purchase ad_free refused", store);
+        Assert.Contains("DescText: \"The purchase failed.\"", store);
+        Assert.DoesNotContain("StoreUI Canvas", store.Substring(store.LastIndexOf("> show")));
+
+        string again = HostRun.Run("wait 2\nquit", dir);
+        Assert.Contains("[IAP] purchased: all theme False, ad free False", again);
+        Assert.Contains("[AdMob] banner shown", again);
+    }
+
+    [Fact]
+    public void Issue8_EachButtonOfTheAdTestScreenReachesItsNetwork()
+    {
+        var script = new StringBuilder();
+        foreach (string b in new[] { "ShowVideo", "Interstitial", "InitUnityAds", "ShowUnityAds", "InitVungle", "ShowVungle", "LoadAppLovin",
+            "ShowAppLovin", "LoadAdColony", "ShowAdColony", "LoadFacebook", "ShowFacebook", "InitIronSource", "ShowIronSourceInterstitial", "ShowIronSourceVideo" })
+            script.Append("click Canvas/AdMobTest/" + b + "\nwait 1\n");
+        string log = HostRun.Run(script + "show\nquit", server: false, scene: "AdTest");
+
+        Assert.DoesNotContain("host error", log);
+        foreach (string network in new[] { "[AdMob] rewarded video shown", "[AdMob] interstitial shown", "[UnityAds] Show", "[Vungle] playAd",
+            "[AppLovin] rewarded interstitial shown", "[AdColony] interstitial shown", "[AudienceNetwork] interstitial shown", "[IronSource]" })
+            Assert.Contains(network, log);
+        Assert.Contains("txtStatus: \"Show interstitial\"", log);
+    }
+
     // ---------------------------------------------------------------- store and ads (issue 8)
 
     [Fact]
@@ -77,6 +193,9 @@ public class DailyStoreTests
             Assert.True(GameIAPManager.IsAllTheme);
             // All themes take the ads away too.
             Assert.True(GameIAPManager.IsAdFree);
+            StageSet paid = ScriptableObject.CreateInstance<StageSet>();
+            paid.key = "mars";
+            Assert.Equal(StageManager.StageState.Free, new GameObject().AddComponent<StageManager>().GetStageState(paid, 8));
 
             EngineHost.Reset();
             Assert.True(GameIAPManager.IsAllTheme);

@@ -134,7 +134,7 @@ public class PanelTests
         Assert.Contains("set=MARS idx=6 ", Board(shows[7]));
         Assert.Contains("state=Play", Board(shows[7]));
 
-        // After a restart the row (stages 7 to 9) stays open; the next row's first stage is not there.
+        // After a restart the row (stages 7 to 9) stays open: the game comes back to MARS 7, unlocked.
         string again = Run(dir, "wait 4", "show", Right, "wait 3", "show", Right, "wait 3", "show");
         string[] restarted = Shows(again);
         for (int i = 0; i < 3; i++)
@@ -156,6 +156,9 @@ public class PanelTests
         return t;
     }
 
+    // Moves the box's last open back past its period (with a minute for the synced clock's lag).
+    static readonly long Passed = (RewardBox.RewardPeriod + TimeSpan.FromMinutes(1)).Ticks;
+
     // The present button's time left, just after the period began (the synced clock may trail by a second).
     const string AlmostFullPeriod = @"^(3:5\d|4:00):\d\d$";
 
@@ -174,7 +177,7 @@ public class PanelTests
         Assert.Equal("3", Text(shows[1], "HintCountText"));
         Assert.Equal("3", Text(shows[1], "UndoCountText"));
 
-        EditSaved(dir, d => d.rewardBox.lastOpenTime -= RewardBox.RewardPeriod.Ticks);
+        EditSaved(dir, d => d.rewardBox.lastOpenTime -= Passed);
         DateTime before = GiftReminder(DateTime.Now);
         string full = Run(dir, "wait 4", "show", Present, "wait 1", Box, "wait 1", "show", Escape, "wait 1", Shop, "wait 1", "show");
         DateTime after = GiftReminder(DateTime.Now);
@@ -194,7 +197,7 @@ public class PanelTests
     [Fact]
     public void TheOneMoreOfferGivesTheRewardAgainOnlyForTheVideo()
     {
-        string dir = Player(d => d.rewardBox.lastOpenTime -= RewardBox.RewardPeriod.Ticks);
+        string dir = Player(d => d.rewardBox.lastOpenTime -= Passed);
         string output = Run(dir, "wait 4", Present, "wait 1", Box, "wait 1", OneMore, "wait 1", "show", Escape, "wait 1", Shop, "wait 1", "show");
         string[] shows = Shows(output);
 

@@ -125,6 +125,7 @@ namespace SoldeFen
                 // Starts loading the next interstitial as soon as this one closes.
                 BannerInterstitial.LoadAd(GetAdRequest());
                 SendInterstitialComplete();
+                Resume();
 
                 if (AnalyticsManager.Instance != null)
                 {
@@ -140,6 +141,7 @@ namespace SoldeFen
                 interstitialShowOnLoad = false;
 
                 SendInterstitialStart();
+                Pause();
                 
                 if (AnalyticsManager.Instance != null)
                 {
@@ -196,6 +198,7 @@ namespace SoldeFen
 
 			video.OnAdOpening += (sender, e) =>
 			{
+                Pause();
                 if (AnalyticsManager.Instance != null)
                 {
                     AnalyticsManager.Instance.StackCurrentScreen();
@@ -222,6 +225,7 @@ namespace SoldeFen
 			{
                 // Video closes are logged with the same event as interstitial closes.
                 SendInterstitialComplete();
+                Resume();
                 LoadVideo();
 
                 if (AnalyticsManager.Instance != null)

@@ -27,7 +27,7 @@ namespace UnityEngine
 
         public static void LoadScene(string name) { SceneManagement.SceneManager.Load(name); }
 
-        public static void Frame() { Loop.Frame(); }
+        public static void Frame() { WWW.WaitPending(); Loop.Frame(); }
 
         public static void Run(float seconds)
         {

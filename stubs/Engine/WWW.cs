@@ -38,7 +38,17 @@ namespace UnityEngine
             string actual = Redirect(url);
             Debug.Log("[WWW] " + method + " " + url + " -> " + (actual ?? "(no server)"));
             if (actual == null) { m_Error = "no server"; done = true; return; }
-            Task.Run(() => Send(method, actual, postData, headers));
+            Task task = Task.Run(() => Send(method, actual, postData, headers));
+            lock (pending) pending.Add(task);
+        }
+
+        // The host runs game time faster than the wall clock: each frame first lets the requests in flight finish.
+        static readonly List<Task> pending = new List<Task>();
+        internal static void WaitPending()
+        {
+            Task[] tasks;
+            lock (pending) { tasks = pending.ToArray(); pending.Clear(); }
+            if (tasks.Length > 0) Task.WaitAll(tasks, TimeSpan.FromSeconds(10));
         }
 
         static string Redirect(string url)
