@@ -40,6 +40,7 @@ public class DailyResultUI : BaseUI
 
     public override void ShowAnim()
     {
+        isShow = true;
         StartCoroutine(ShowAnimEnum());
     }
 
@@ -73,6 +74,7 @@ public class DailyResultUI : BaseUI
 
     public override void HideAnim()
     {
+        isShow = false;
         StartCoroutine(HideAnimEnum());
     }
 
