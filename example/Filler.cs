@@ -11,7 +11,7 @@ namespace Example
     /// <summary>
     /// Fills public and [SerializeField] fields, breadth first: a Component field gets a child named after
     /// the field carrying that component (or the scene's one instance of the type), a GameObject field a
-    /// blank child, arrays/lists DefaultLength entries, curves/gradients/clips/textures blank values.
+    /// blank child, arrays/lists DefaultLength entries, curves/gradients/clips blank values.
     /// Fields already set (initialised by the class), strings, numbers and assets are left alone.
     /// </summary>
     public class Filler
@@ -55,7 +55,7 @@ namespace Example
             var list = new List<FieldInfo>();
             for (Type t = type; t != null && t != typeof(object) && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType)
                 list.InsertRange(0, Array.FindAll(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly),
-                    f => !f.IsInitOnly && !f.IsNotSerialized && !f.Name.Contains("<") && !typeof(Delegate).IsAssignableFrom(f.FieldType)
+                    f => !f.IsInitOnly && !f.Name.Contains("<") && !typeof(Delegate).IsAssignableFrom(f.FieldType)
                          && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))));
             return list;
         }
@@ -113,7 +113,6 @@ namespace Example
             if (type == typeof(AnimationCurve)) return new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
             if (type == typeof(Gradient)) return new Gradient();
             if (type == typeof(AudioClip)) return Clip(name);
-            if (type == typeof(Texture2D) || type == typeof(Texture)) return new Texture2D(4, 4) { name = name };
             if (typeof(UnityEngine.Object).IsAssignableFrom(type) || type.IsValueType || type == typeof(string)
                 || !type.IsDefined(typeof(SerializableAttribute), false) || type.GetConstructor(Type.EmptyTypes) == null) return null;
             object o = Activator.CreateInstance(type); // a [Serializable] class: Unity always makes one

@@ -16,8 +16,8 @@ namespace Example
 {
     public static class Scenes
     {
-        public static readonly string[] StageSetFiles = { "TheEarth", "Mars" }; // StageManager.stageSets, in order
-        public static readonly Vector3 CameraPosition = new Vector3(0f, 1.7f, -3.6f); // looks at the board at the origin
+        static readonly string[] StageSetFiles = { "TheEarth", "Mars" }; // StageManager.stageSets, in order
+        static readonly Vector3 CameraPosition = new Vector3(0f, 1.7f, -3.6f); // looks at the board at the origin
 
         public static void Register()
         {
@@ -36,11 +36,11 @@ namespace Example
             return go;
         }
 
-        static void MainCamera(List<GameObject> roots, Vector3 position, params Type[] components)
+        static void MainCamera(List<GameObject> roots, params Type[] components)
         {
             GameObject cam = Root(roots, "Main Camera", typeof(Camera));
             cam.tag = "MainCamera";
-            cam.transform.position = position;
+            cam.transform.position = CameraPosition;
             cam.transform.LookAt(new Vector3(0f, 0.1f, 0f));
             foreach (Type t in components) cam.AddComponent(t);
         }
@@ -86,7 +86,7 @@ namespace Example
         static void BuildLoading()
         {
             var roots = new List<GameObject>();
-            MainCamera(roots, CameraPosition);
+            MainCamera(roots);
             GameObject analytics = Root(roots, "AnalyticsManager", typeof(GoogleAnalyticsV4), typeof(AnalyticsManager));
             analytics.GetComponent<AnalyticsManager>().googleAnalytics = analytics.GetComponent<GoogleAnalyticsV4>();
             Root(roots, "Loading", typeof(LoadingScene));
@@ -96,7 +96,7 @@ namespace Example
         static void BuildAdTest()
         {
             var roots = new List<GameObject>();
-            MainCamera(roots, CameraPosition);
+            MainCamera(roots);
             Root(roots, "AdMob", typeof(SoldeFen.AdMob));
             GameObject canvas = Root(roots, "Canvas", typeof(RectTransform), typeof(Canvas));
             SoldeFen.AdMobTest test = Filler.Child(canvas.transform, "AdMobTest").gameObject.AddComponent<SoldeFen.AdMobTest>();
@@ -116,7 +116,7 @@ namespace Example
             Transform prefabs = new GameObject("Prefabs").transform;
             prefabs.gameObject.SetActive(false);
 
-            MainCamera(roots, CameraPosition, typeof(CameraController), typeof(ToneMapping));
+            MainCamera(roots, typeof(CameraController), typeof(ToneMapping));
             Root(roots, "GameManager", typeof(GameManager));
             StageManager sm = Root(roots, "StageManager", typeof(StageManager)).GetComponent<StageManager>();
             sm.stageSets = StageSetFiles.Select(f => LoadStageSet(f, prefabs)).Where(s => s != null).ToList();
@@ -191,7 +191,6 @@ namespace Example
             fill.Explicit["GameUI.DailyBackButtonAnim"] = c => ButtonAnimation(((GameUI)c).DailyPuzzleBackButton.gameObject);
             fill.Explicit["ToggleSlider.button"] = c => AddButton(c.gameObject, ((ToggleSlider)c).OnClicked);
             fill.Explicit["GifManager.gifElement"] = c => c.GetComponent<GIFElement>();
-            fill.Explicit["GamePlayer.skinForTest"] = c => null; // a test-only skin stays empty
             fill.Explicit["LanguageManager.FontSet_EN"] = c => Fonts("EN");
             fill.Explicit["LanguageManager.FontSet_KO"] = c => Fonts("KO");
             // The result's texts sit on its clear banner or on the button they label, and come and go with them.

@@ -20,7 +20,6 @@ public static class GameIAPManager
     static readonly float AllThemePrice = 2.99f;
     static readonly float AdFreePrice = 0.99f;
     static readonly float StagePrice = 0.99f;
-    static readonly float ItemPrice = 0.99f;
     static readonly string Currency = "USD";
 
     public static bool IsAllTheme { get { return GetPurchased(AllThemeProductId); } }
@@ -54,16 +53,6 @@ public static class GameIAPManager
             RemoveAds();
             successDel();
         }, failDel);
-    }
-
-    public static void BuyHintFree(Action successDel, Action failDel)
-    {
-        Buy(HintFreeProductId, ItemPrice, successDel, failDel);
-    }
-
-    public static void BuyUndoFree(Action successDel, Action failDel)
-    {
-        Buy(UndoFreeProductId, ItemPrice, successDel, failDel);
     }
 
     public static void BuyStage(string key, Action successDel, Action failDel)

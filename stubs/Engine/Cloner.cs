@@ -13,7 +13,7 @@ namespace UnityEngine
         static readonly Assembly core = typeof(object).Assembly;
         const BindingFlags Fields = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+        internal static Object Instantiate(Object original)
         {
             if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
@@ -36,14 +36,6 @@ namespace UnityEngine
             foreach (var p in pairs) CopyFields(p.Key, p.Value, map, 0);
             root.name = srcGo.name + "(Clone)";
 
-            Transform t = root.transform;
-            if (parent != null) { t.parentT = parent; parent.children.Add(t); }
-            if (pos.HasValue) { t.position = pos.Value; t.rotation = rot.Value; }
-            else if (parent != null && worldStays)
-            {
-                t.position = srcGo.transform.position; t.rotation = srcGo.transform.rotation;
-            }
-
             foreach (GameObject g in tree) foreach (Component c in g.components) Loop.Track(c);
             foreach (GameObject g in tree)
                 if (!g.destroyed && g.activeInHierarchy)
@@ -59,7 +51,7 @@ namespace UnityEngine
             dst.components_add(dt);
             map[src] = dst; map[st] = dt;
             pairs.Add(new KeyValuePair<Component, Component>(st, dt));
-            dst.activeSelfValue = src.activeSelfValue; dst.tag = src.tag; dst.layer = src.layer; dst.hideFlags = src.hideFlags;
+            dst.activeSelfValue = src.activeSelfValue; dst.tag = src.tag; dst.hideFlags = src.hideFlags;
             Loop.Register(dst);
             tree.Add(dst);
             for (int i = 1; i < src.components.Count; i++)

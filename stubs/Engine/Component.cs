@@ -11,18 +11,13 @@ namespace UnityEngine
         public GameObject gameObject { get { return go; } }
         public Transform transform { get { return go?.transform; } }
         public override string name { get { return go != null ? go.name : base.name; } set { if (go != null) go.name = value; else base.name = value; } }
-        public string tag { get { return go.tag; } set { go.tag = value; } }
-        public bool CompareTag(string t) { return go.tag == t; }
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
-        public bool TryGetComponent<T>(out T component) { return go.TryGetComponent(out component); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-        public T GetComponentInChildren<T>(bool includeInactive)
+        public T GetComponentInChildren<T>()
         {
             var l = new List<T>();
-            Collect(transform, includeInactive, l, true);
+            Collect(transform, false, l, true);
             return l.Count > 0 ? l[0] : default(T);
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
@@ -32,19 +27,11 @@ namespace UnityEngine
             Collect(transform, includeInactive, l, false);
             return l.ToArray();
         }
-        public T GetComponentInParent<T>() { return GetComponentInParent<T>(false); }
-        public T GetComponentInParent<T>(bool includeInactive)
+        public T GetComponentInParent<T>()
         {
             for (Transform t = transform; t != null; t = t.parentT)
-                if (includeInactive || t.gameObject.activeInHierarchy) { T c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
+                if (t.gameObject.activeInHierarchy) { T c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
             return default(T);
-        }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var l = new List<T>();
-            for (Transform t = transform; t != null; t = t.parentT)
-                if (includeInactive || t.gameObject.activeInHierarchy) l.AddRange(t.gameObject.GetComponents<T>());
-            return l.ToArray();
         }
 
         static bool Collect<T>(Transform t, bool includeInactive, List<T> into, bool firstOnly)
@@ -56,28 +43,12 @@ namespace UnityEngine
                 if (Collect(ch, includeInactive, into, firstOnly) && firstOnly) return true;
             return false;
         }
-
-        public void SendMessage(string methodName) { go.SendMessage(methodName); }
-        public void BroadcastMessage(string methodName) { go.BroadcastMessage(methodName); }
     }
 
     public class Behaviour : Component
     {
         [NonSerialized] internal bool m_Enabled = true;
 
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set
-            {
-                if (m_Enabled == value) return;
-                m_Enabled = value;
-                if (go != null && go.activeInHierarchy && !destroyed)
-                {
-                    if (value) Loop.Enable(this); else Loop.Disable(this);
-                }
-            }
-        }
         public bool isActiveAndEnabled { get { return m_Enabled && !destroyed && go != null && go.activeInHierarchy; } }
 
         // Engine-side reactions of the stand-in's own behaviours (Animation plays its clip, AudioSource plays on awake).

@@ -1,20 +1,17 @@
-// Stand-in for Unity's coroutines and yield instructions: Coroutine, WaitForSeconds, WaitForEndOfFrame, WaitUntil/WaitWhile, CustomYieldInstruction, AsyncOperation.
+// Stand-in for Unity's coroutines and yield instructions: Coroutine, WaitForSeconds, WaitForEndOfFrame, CustomYieldInstruction, AsyncOperation.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float m_Seconds;
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
+    public sealed class WaitForEndOfFrame { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -24,48 +21,20 @@ namespace UnityEngine
         public virtual void Reset() { }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        double until;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; until = Time.realtimeSinceStartupD + time; }
-        public override bool keepWaiting { get { return Time.realtimeSinceStartupD + 1e-6 < until; } }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
-    }
-
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         internal bool done;
-        internal float progressValue;
         public bool isDone { get { return done; } }
-        public float progress { get { return done ? 1f : progressValue; } }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed;
-        internal void Complete() { done = true; progressValue = 1f; completed?.Invoke(this); }
+        internal void Complete() { done = true; }
     }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         enum Wait { Frame, Seconds, EndOfFrame, Routine, Operation }
 
         internal static readonly List<Coroutine> all = new List<Coroutine>();
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         readonly MonoBehaviour owner;
-        readonly IEnumerator routine;
         internal bool done;
         Wait wait;
         int readyFrame;
@@ -73,7 +42,7 @@ namespace UnityEngine
         Coroutine waitOn;
         AsyncOperation operation;
 
-        Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; this.routine = routine; stack.Push(routine); }
+        Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; stack.Push(routine); }
 
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
@@ -85,10 +54,6 @@ namespace UnityEngine
 
         internal void Stop() { done = true; stack.Clear(); }
         internal static void StopAll(MonoBehaviour owner) { foreach (Coroutine c in all) if (c.owner == (object)owner) c.Stop(); }
-        internal static void StopRoutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine c in all) if (c.owner == (object)owner && (c.routine == routine || c.stack.Contains(routine))) c.Stop();
-        }
 
         bool OwnerAlive { get { return !owner.destroyed && owner.go != null && owner.go.activeInHierarchy; } }
 

@@ -22,7 +22,6 @@ namespace UnityEngine
         public static void RegisterScene(string name, Action build)
         {
             scenes[name] = build;
-            if (!SceneManagement.SceneManager.buildOrder.Contains(name)) SceneManagement.SceneManager.buildOrder.Add(name);
         }
 
         public static void LoadScene(string name) { SceneManagement.SceneManager.Load(name); }
@@ -47,14 +46,6 @@ namespace UnityEngine
                 foreach (GameObject g in Loop.objects.ToArray())
                     if (!g.destroyed && g.transform.parentT == null) yield return g;
             }
-        }
-
-        // OnApplicationFocus and OnApplicationPause to every active script, in the order Android sends them.
-        public static void Pause(bool paused)
-        {
-            Application.isFocused = !paused;
-            if (paused) { Loop.SendToAll("OnApplicationFocus", false); Loop.SendToAll("OnApplicationPause", true); }
-            else { Loop.SendToAll("OnApplicationPause", false); Loop.SendToAll("OnApplicationFocus", true); }
         }
 
         // Clicks a Button as a tap would: onClick runs if the button is active in the hierarchy and interactable.
@@ -103,8 +94,6 @@ namespace UnityEngine
             Application.Reset();
             QualitySettings.Reset();
             RenderTexture.active = null;
-            AudioListener.pause = false;
-            AudioListener.volume = 1f;
             Physics.gravity = new Vector3(0f, -9.81f, 0f);
             quitRequested = false;
         }

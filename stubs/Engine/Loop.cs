@@ -1,4 +1,4 @@
-// Stand-in for Unity's player loop: keeps every live object, calls the scripts' messages, runs Start/Update/LateUpdate, invokes and end-of-frame destroys.
+// Stand-in for Unity's player loop: keeps every live object, calls the scripts' messages, runs Start/Update/LateUpdate and end-of-frame destroys.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,23 +12,13 @@ namespace UnityEngine
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<Component> engineComponents = new List<Component>();
         internal static readonly List<Object> assets = new List<Object>();
-        internal static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         static readonly List<KeyValuePair<Object, double>> pendingDestroy = new List<KeyValuePair<Object, double>>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methodCache = new Dictionary<(Type, string, int), MethodInfo>();
-        static long orderCounter;
         internal static bool inFrame;
         internal static bool endOfFrame;
 
-        internal sealed class InvokeEntry { public MonoBehaviour target; public string method; public double time; public float repeat; }
-
-        internal static void Register(GameObject g) { g.order = ++orderCounter; objects.Add(g); }
+        internal static void Register(GameObject g) { objects.Add(g); }
         internal static void RegisterAsset(ScriptableObject so) { assets.Add(so); Send(so, "Awake"); Send(so, "OnEnable"); }
-        internal static int RootIndex(GameObject g)
-        {
-            int i = 0;
-            foreach (GameObject o in objects) { if (o == g) return i; if (!o.destroyed && o.transform.parentT == null) i++; }
-            return -1;
-        }
 
         internal static void Track(Component c)
         {
@@ -113,8 +103,6 @@ namespace UnityEngine
             return found;
         }
 
-        internal static bool HasMethod(object target, string name) { return FindMethod(target.GetType(), name, 0) != null; }
-
         internal static object Send(object target, string name, params object[] args)
         {
             MethodInfo m = FindMethod(target.GetType(), name, args.Length);
@@ -146,23 +134,6 @@ namespace UnityEngine
             return l;
         }
 
-        internal static void AddInvoke(MonoBehaviour target, string method, float delay, float repeat)
-        {
-            invokes.Add(new InvokeEntry { target = target, method = method, time = Time.timeD + delay, repeat = repeat });
-        }
-
-        static void RunInvokes()
-        {
-            foreach (InvokeEntry e in invokes.ToArray())
-            {
-                if (!invokes.Contains(e)) continue;
-                if (e.target.destroyed) { invokes.Remove(e); continue; }
-                if (Time.timeD + 1e-6 < e.time) continue;
-                if (e.repeat > 0f) e.time += e.repeat; else invokes.Remove(e);
-                Send(e.target, e.method);
-            }
-        }
-
         internal static void ScheduleDestroy(Object o, float delay)
         {
             pendingDestroy.Add(new KeyValuePair<Object, double>(o, Time.timeD + delay));
@@ -187,7 +158,7 @@ namespace UnityEngine
             if (o is Component c)
             {
                 if (c is Behaviour b && b.m_Enabled && c.go.activeInHierarchy) Disable(b);
-                if (c is MonoBehaviour mb) { Coroutine.StopAll(mb); invokes.RemoveAll(i => i.target == mb); if (mb.awoken) Send(mb, "OnDestroy"); }
+                if (c is MonoBehaviour mb) { Coroutine.StopAll(mb); if (mb.awoken) Send(mb, "OnDestroy"); }
                 c.go.components.RemoveAll(x => ReferenceEquals(x, c));
                 c.destroyed = true;
                 return;
@@ -216,7 +187,6 @@ namespace UnityEngine
                     if (c is MonoBehaviour mb && !mb.destroyed)
                     {
                         Coroutine.StopAll(mb);
-                        invokes.RemoveAll(i => i.target == mb);
                         if (mb.awoken) Send(mb, "OnDestroy");
                     }
             foreach (GameObject x in all)
@@ -229,7 +199,6 @@ namespace UnityEngine
             objects.RemoveAll(x => x.destroyed);
         }
 
-        static readonly Dictionary<Type, bool> hasUpdate = new Dictionary<Type, bool>();
         static void CallAll(string message, Func<MonoBehaviour, bool> when)
         {
             foreach (MonoBehaviour mb in behaviours.ToArray())
@@ -253,7 +222,6 @@ namespace UnityEngine
                     if (Send(mb, "Start") is IEnumerator routine && !mb.destroyed && mb.go.activeInHierarchy) mb.StartCoroutine(routine);
                 }
                 CallAll("Update", mb => mb.started && mb.isActiveAndEnabled);
-                RunInvokes();
                 Coroutine.RunPhase(false);
                 Animation.AdvanceAll(engineComponents);
                 CallAll("LateUpdate", mb => mb.started && mb.isActiveAndEnabled);
@@ -276,7 +244,7 @@ namespace UnityEngine
         {
             foreach (GameObject g in objects.ToArray()) if (!g.destroyed && g.transform.parentT == null) DestroyNow(g);
             foreach (Object a in assets.ToArray()) a.destroyed = true;
-            objects.Clear(); behaviours.Clear(); engineComponents.Clear(); assets.Clear(); invokes.Clear(); pendingDestroy.Clear();
+            objects.Clear(); behaviours.Clear(); engineComponents.Clear(); assets.Clear(); pendingDestroy.Clear();
             Coroutine.all.Clear();
         }
     }

@@ -1,10 +1,9 @@
 // Stand-in for Unity's UnityEngine.Object: the base of everything the engine owns (names, destroyed == null, Instantiate, Destroy, Find).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+    public enum HideFlags { HideAndDontSave = 61 }
 
     public class Object
     {
@@ -22,7 +21,6 @@ namespace UnityEngine
         public HideFlags hideFlags { get; set; }
 
         internal Object ShallowCopy() { Object c = (Object)MemberwiseClone(); c.instanceId = ++nextId; c.destroyed = false; return c; }
-        public int GetInstanceID() { return instanceId; }
         public override int GetHashCode() { return instanceId; }
         public override string ToString() { return IsNull(this) ? "null" : name + " (" + GetType().FullName + ")"; }
 
@@ -48,10 +46,8 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) { return !Same(a, b); }
         public static implicit operator bool(Object exists) { return !IsNull(exists); }
 
-        public static void Destroy(Object obj) { Destroy(obj, 0f); }
-        public static void Destroy(Object obj, float t) { if (!IsNull(obj)) Loop.ScheduleDestroy(obj, t); }
+        public static void Destroy(Object obj) { if (!IsNull(obj)) Loop.ScheduleDestroy(obj, 0f); }
         public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Loop.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -59,20 +55,9 @@ namespace UnityEngine
             go.transform.root.gameObject.dontDestroyOnLoad = true;
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null, false, null, null); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Instantiate(original, parent, false, null, null); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Cloner.Instantiate(original, parent, worldPositionStays, null, null); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Instantiate(original, null, true, position, rotation); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Cloner.Instantiate(original, parent, true, position, rotation); }
-        public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null, false, null, null); }
-        public static Object Instantiate(Object original, Transform parent) { return Cloner.Instantiate(original, parent, false, null, null); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Instantiate(original, null, true, position, rotation); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original); }
 
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object { return (T)Loop.Find(typeof(T), includeInactive, true).Find(_ => true); }
-        public static Object FindObjectOfType(Type type) { var l = Loop.Find(type, false, true); return l.Count > 0 ? l[0] : null; }
+        public static T FindObjectOfType<T>() where T : Object { var l = Loop.Find(typeof(T), false, true); return l.Count > 0 ? (T)l[0] : null; }
         public static T[] FindObjectsOfType<T>() where T : Object { return Loop.Find(typeof(T), false, false).ConvertAll(o => (T)o).ToArray(); }
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object { return Loop.Find(typeof(T), includeInactive, false).ConvertAll(o => (T)o).ToArray(); }
-        public static Object[] FindObjectsOfType(Type type) { return Loop.Find(type, false, false).ToArray(); }
     }
 }

@@ -6,8 +6,6 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public class PlayerPrefsException : Exception { public PlayerPrefsException(string error) : base(error) { } }
-
     public class PlayerPrefs
     {
         sealed class Store
@@ -58,17 +56,9 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { Set(S.ints, key, value); }
-        public static void SetFloat(string key, float value) { Set(S.floats, key, value); }
         public static void SetString(string key, string value) { Set(S.strings, key, value ?? ""); }
-        public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { lock (gate) return S.ints.TryGetValue(key, out int v) ? v : defaultValue; }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue) { lock (gate) return S.floats.TryGetValue(key, out float v) ? v : defaultValue; }
-        public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { lock (gate) return S.strings.TryGetValue(key, out string v) ? v : defaultValue; }
-        public static bool HasKey(string key) { lock (gate) return S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key); }
-        public static void DeleteKey(string key) { lock (gate) { S.ints.Remove(key); S.floats.Remove(key); S.strings.Remove(key); Write(); } }
-        public static void DeleteAll() { lock (gate) { store = new Store(); Write(); } }
         public static void Save() { lock (gate) Write(); }
     }
 }

@@ -1,6 +1,4 @@
 // Stand-in for Unity's RectTransform: anchors, pivot and size of a UI element; rect is worked out from the parent (a root canvas spans the Screen).
-using System;
-
 namespace UnityEngine
 {
     public sealed class RectTransform : Transform
@@ -9,11 +7,6 @@ namespace UnityEngine
         internal Vector2 sizeDeltaV = new Vector2(100f, 100f), pivotV = new Vector2(0.5f, 0.5f);
 
         internal RectTransform() { }
-
-        public Vector2 anchorMin { get { return anchorMinV; } set { anchorMinV = value; } }
-        public Vector2 anchorMax { get { return anchorMaxV; } set { anchorMaxV = value; } }
-        public Vector2 sizeDelta { get { return sizeDeltaV; } set { sizeDeltaV = value; } }
-        public Vector2 pivot { get { return pivotV; } set { pivotV = value; } }
 
         Rect ParentRect()
         {
@@ -51,11 +44,6 @@ namespace UnityEngine
             get { Vector2 r = AnchorReference(); return new Vector2(localPositionV.x - r.x, localPositionV.y - r.y); }
             set { Vector2 r = AnchorReference(); localPositionV = new Vector3(value.x + r.x, value.y + r.y, localPositionV.z); }
         }
-        public Vector3 anchoredPosition3D
-        {
-            get { Vector2 a = anchoredPosition; return new Vector3(a.x, a.y, localPositionV.z); }
-            set { anchoredPosition = value; localPositionV.z = value.z; }
-        }
 
         public Vector2 offsetMin
         {
@@ -76,22 +64,6 @@ namespace UnityEngine
                 sizeDeltaV += d;
                 anchoredPosition += Vector2.Scale(d, pivotV);
             }
-        }
-
-        public enum Axis { Horizontal = 0, Vertical = 1 }
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            Rect pr = ParentRect();
-            if (axis == Axis.Horizontal) sizeDeltaV.x = size - pr.width * (anchorMaxV.x - anchorMinV.x);
-            else sizeDeltaV.y = size - pr.height * (anchorMaxV.y - anchorMinV.y);
-        }
-        public void GetWorldCorners(Vector3[] corners)
-        {
-            Rect r = rect;
-            corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin, 0f));
-            corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax, 0f));
-            corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0f));
-            corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0f));
         }
     }
 }

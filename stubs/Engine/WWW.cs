@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
@@ -16,24 +16,14 @@ namespace UnityEngine
         byte[] m_Bytes = new byte[0];
         Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>();
 
-        public string url { get; private set; }
-        public bool isDone { get { return done; } }
         public override bool keepWaiting { get { return !done; } }
         public string error { get { return m_Error; } }
-        public byte[] bytes { get { return m_Bytes; } }
-        public int bytesDownloaded { get { return m_Bytes.Length; } }
         public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
         public Dictionary<string, string> responseHeaders { get { return m_ResponseHeaders; } }
-        public float progress { get { return done ? 1f : 0f; } }
-        public float uploadProgress { get { return done ? 1f : 0f; } }
-        public Texture2D texture { get { return new Texture2D(2, 2); } }
 
         public WWW(string url) : this(url, null, null) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
-        public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
-            this.url = url;
             string method = postData != null ? "POST" : "GET";
             string actual = Redirect(url);
             Debug.Log("[WWW] " + method + " " + url + " -> " + (actual ?? "(no server)"));
@@ -93,19 +83,5 @@ namespace UnityEngine
             catch (Exception e) { m_Error = e.InnerException != null ? e.InnerException.Message : e.Message; }
             finally { done = true; }
         }
-
-        public void Dispose() { }
-
-        public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? ""); }
-        public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s ?? ""); }
-    }
-
-    public class WWWForm
-    {
-        readonly List<string> fields = new List<string>();
-        public void AddField(string fieldName, string value) { fields.Add(Uri.EscapeDataString(fieldName) + "=" + Uri.EscapeDataString(value ?? "")); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-        public Dictionary<string, string> headers { get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; } }
-        public byte[] data { get { return Encoding.UTF8.GetBytes(string.Join("&", fields)); } }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the AdColony ads plug-in (namespace AdColony, used by the ad test screen only): nothing is shown; each
 // call is written to the log. Configure answers on the next frame (the test screen subscribes to the answer after calling
-// it), through a small hidden dispatcher object.
+// it), through a small hidden object.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -27,12 +27,6 @@ namespace AdColony
 
     public class InterstitialAd
     {
-        public string ZoneId { get; private set; }
-
-        public InterstitialAd(string zoneId)
-        {
-            ZoneId = zoneId;
-        }
     }
 
     public class Ads
@@ -46,48 +40,34 @@ namespace AdColony
             var zones = new List<Zone>();
             foreach (string id in zoneIds)
                 zones.Add(new Zone(id));
-            AdsDispatcher.NextFrame(() =>
+            new GameObject("AdColony").AddComponent<NextFrame>().action = () =>
             {
                 Debug.Log("[AdColony] configuration completed");
                 OnConfigurationCompleted?.Invoke(zones);
-            });
+            };
         }
 
         public static void RequestInterstitialAd(string zoneId, AdOptions adOptions)
         {
             Debug.Log("[AdColony] interstitial loaded " + zoneId);
-            OnRequestInterstitial?.Invoke(new InterstitialAd(zoneId));
+            OnRequestInterstitial?.Invoke(new InterstitialAd());
         }
 
         public static void ShowAd(InterstitialAd ad)
         {
-            Debug.Log("[AdColony] interstitial shown " + ad.ZoneId);
+            Debug.Log("[AdColony] interstitial shown");
         }
     }
 
-    /// <summary>Runs the plug-in's answers on the next frame, as the plug-in calls back on a later frame.</summary>
-    internal class AdsDispatcher : MonoBehaviour
+    /// <summary>Calls the plug-in's answer on the next frame, as the plug-in calls back on a later frame, then goes away.</summary>
+    internal class NextFrame : MonoBehaviour
     {
-        static AdsDispatcher instance;
-        readonly List<Action> pending = new List<Action>();
-
-        internal static void NextFrame(Action action)
-        {
-            if (instance == null)
-            {
-                var go = new GameObject("AdColony");
-                DontDestroyOnLoad(go);
-                instance = go.AddComponent<AdsDispatcher>();
-            }
-            instance.pending.Add(action);
-        }
+        internal Action action;
 
         void Update()
         {
-            var now = new List<Action>(pending);
-            pending.Clear();
-            foreach (var action in now)
-                action();
+            Destroy(gameObject);
+            action();
         }
     }
 }

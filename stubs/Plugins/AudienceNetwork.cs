@@ -18,10 +18,9 @@ namespace AudienceNetwork
             Debug.Log("[AudienceNetwork] interstitial loaded " + placementId);
         }
 
-        public bool Show()
+        public void Show()
         {
             Debug.Log("[AudienceNetwork] interstitial shown " + placementId);
-            return true;
         }
     }
 }

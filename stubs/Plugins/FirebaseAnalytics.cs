@@ -7,16 +7,14 @@ namespace Firebase.Analytics
 {
     public class Parameter
     {
-        public string Name { get; private set; }
-        public object Value { get; private set; }
+        readonly string text;
 
-        public Parameter(string parameterName, string parameterValue) { Name = parameterName; Value = parameterValue; }
-        public Parameter(string parameterName, long parameterValue) { Name = parameterName; Value = parameterValue; }
-        public Parameter(string parameterName, double parameterValue) { Name = parameterName; Value = parameterValue; }
+        public Parameter(string parameterName, string parameterValue) { text = parameterName + "=" + parameterValue; }
+        public Parameter(string parameterName, long parameterValue) { text = parameterName + "=" + parameterValue.ToString(CultureInfo.InvariantCulture); }
 
         public override string ToString()
         {
-            return Name + "=" + System.Convert.ToString(Value, CultureInfo.InvariantCulture);
+            return text;
         }
     }
 
@@ -32,14 +30,9 @@ namespace Firebase.Analytics
             Debug.Log("[Firebase] SetCurrentScreen " + screenName + " " + screenClass);
         }
 
-        public static void LogEvent(string name)
-        {
-            Debug.Log("[Firebase] LogEvent " + name);
-        }
-
         public static void LogEvent(string name, params Parameter[] parameters)
         {
-            Debug.Log("[Firebase] LogEvent " + name + " " + string.Join(" ", parameters.Select(p => p.ToString())));
+            Debug.Log(string.Join(" ", new object[] { "[Firebase] LogEvent", name }.Concat(parameters)));
         }
     }
 }

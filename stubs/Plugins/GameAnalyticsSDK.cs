@@ -6,10 +6,8 @@ namespace GameAnalyticsSDK
 {
     public enum GAProgressionStatus
     {
-        Undefined,
         Start,
-        Complete,
-        Fail
+        Complete
     }
 
     public class GameAnalytics

@@ -18,167 +18,137 @@ namespace GoogleMobileAds.Api
 
     public class AdFailedToLoadEventArgs : EventArgs
     {
-        public string Message { get; set; }
+        public string Message { get; }
     }
 
     public class Reward : EventArgs
     {
-        public string Type { get; set; }
-        public double Amount { get; set; }
     }
 
     public class AdSize
     {
-        public static readonly AdSize Banner = new AdSize(320, 50);
-
-        public int Width { get; private set; }
-        public int Height { get; private set; }
-
-        public AdSize(int width, int height)
-        {
-            Width = width;
-            Height = height;
-        }
+        public static readonly AdSize Banner = new AdSize();
     }
 
     public enum AdPosition
     {
-        Top,
-        Bottom,
-        TopLeft,
-        TopRight,
-        BottomLeft,
-        BottomRight,
-        Center
+        Bottom
     }
 
     public class BannerView
     {
-        readonly AdPosition position;
-
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 
-        /// <summary>True while the banner is on screen.</summary>
-        public bool IsShown { get; private set; }
-
         public BannerView(string adUnitId, AdSize adSize, AdPosition position)
         {
-            this.position = position;
         }
 
         public void LoadAd(AdRequest request)
         {
-            Debug.Log("[AdMob] banner loaded (" + position + ")");
-            IsShown = true;
+            Debug.Log("[AdMob] banner loaded");
             OnAdLoaded?.Invoke(this, EventArgs.Empty);
         }
 
         public void Show()
         {
-            IsShown = true;
             Debug.Log("[AdMob] banner shown");
         }
 
         public void Hide()
         {
-            IsShown = false;
             Debug.Log("[AdMob] banner hidden");
         }
 
         public void Destroy()
         {
-            IsShown = false;
             Debug.Log("[AdMob] banner destroyed");
         }
     }
 
-    public class InterstitialAd
+    /// <summary>What the interstitial and the rewarded video share: Show opens, plays and closes a loaded ad inside the call.</summary>
+    public abstract class FullScreenAd
     {
+        readonly string name;
         bool loaded;
 
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdClosed;
 
-        public InterstitialAd(string adUnitId)
+        protected FullScreenAd(string name)
+        {
+            this.name = name;
+        }
+
+        protected void Load()
+        {
+            loaded = true;
+            Debug.Log("[AdMob] " + name + " loaded");
+            OnAdLoaded?.Invoke(this, EventArgs.Empty);
+        }
+
+        public bool IsLoaded()
+        {
+            return loaded;
+        }
+
+        public void Show()
+        {
+            if (!loaded)
+            {
+                Debug.Log("[AdMob] " + name + " not loaded: not shown");
+                return;
+            }
+            loaded = false;
+            Debug.Log("[AdMob] " + name + " shown");
+            OnAdOpening?.Invoke(this, EventArgs.Empty);
+            Play();
+            Debug.Log("[AdMob] " + name + " closed");
+            OnAdClosed?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>What happens between opening and closing.</summary>
+        protected virtual void Play()
+        {
+        }
+    }
+
+    public class InterstitialAd : FullScreenAd
+    {
+        public InterstitialAd(string adUnitId) : base("interstitial")
         {
         }
 
         public void LoadAd(AdRequest request)
         {
-            loaded = true;
-            Debug.Log("[AdMob] interstitial loaded");
-            OnAdLoaded?.Invoke(this, EventArgs.Empty);
-        }
-
-        public bool IsLoaded()
-        {
-            return loaded;
-        }
-
-        public void Show()
-        {
-            if (!loaded)
-            {
-                Debug.Log("[AdMob] interstitial not loaded: not shown");
-                return;
-            }
-            loaded = false;
-            Debug.Log("[AdMob] interstitial shown");
-            OnAdOpening?.Invoke(this, EventArgs.Empty);
-            Debug.Log("[AdMob] interstitial closed");
-            OnAdClosed?.Invoke(this, EventArgs.Empty);
+            Load();
         }
     }
 
-    public class RewardBasedVideoAd
+    public class RewardBasedVideoAd : FullScreenAd
     {
-        static readonly RewardBasedVideoAd instance = new RewardBasedVideoAd();
-        public static RewardBasedVideoAd Instance { get { return instance; } }
+        public static RewardBasedVideoAd Instance { get; } = new RewardBasedVideoAd();
 
-        bool loaded;
-
-        public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-        public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdStarted;
         public event EventHandler<Reward> OnAdRewarded;
-        public event EventHandler<EventArgs> OnAdClosed;
         public event EventHandler<EventArgs> OnAdLeavingApplication;
 
-        RewardBasedVideoAd()
+        RewardBasedVideoAd() : base("rewarded video")
         {
         }
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
-            loaded = true;
-            Debug.Log("[AdMob] rewarded video loaded");
-            OnAdLoaded?.Invoke(this, EventArgs.Empty);
+            Load();
         }
 
-        public bool IsLoaded()
+        protected override void Play()
         {
-            return loaded;
-        }
-
-        public void Show()
-        {
-            if (!loaded)
-            {
-                Debug.Log("[AdMob] rewarded video not loaded: not shown");
-                return;
-            }
-            loaded = false;
-            Debug.Log("[AdMob] rewarded video shown");
-            OnAdOpening?.Invoke(this, EventArgs.Empty);
             OnAdStarted?.Invoke(this, EventArgs.Empty);
-            Reward reward = new Reward { Type = "reward", Amount = 1 };
-            Debug.Log("[AdMob] rewarded video reward " + reward.Type + " x" + reward.Amount);
-            OnAdRewarded?.Invoke(this, reward);
-            Debug.Log("[AdMob] rewarded video closed");
-            OnAdClosed?.Invoke(this, EventArgs.Empty);
+            Debug.Log("[AdMob] rewarded video reward");
+            OnAdRewarded?.Invoke(this, new Reward());
         }
     }
 }

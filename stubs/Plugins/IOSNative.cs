@@ -1,17 +1,12 @@
 // Stand-in for the iOS Native plug-in (SA.Common.Models.Result, IOSNativePopUpManager, iCloudData, IOSDialogResult):
-// plain values; a message popup is written to the log.
+// the shapes the game's iOS callbacks take; a message popup is written to the log.
 using UnityEngine;
 
 namespace SA.Common.Models
 {
     public class Result
     {
-        public bool IsSucceeded { get; private set; }
-
-        public Result(bool succeeded = true)
-        {
-            IsSucceeded = succeeded;
-        }
+        public bool IsSucceeded { get; }
     }
 }
 
@@ -25,15 +20,9 @@ public class IOSNativePopUpManager
 
 public class iCloudData
 {
-    public string key { get; private set; }
-    public string stringValue { get; private set; }
+    public string key { get; }
+    public string stringValue { get; }
     public bool IsEmpty { get { return string.IsNullOrEmpty(stringValue); } }
-
-    public iCloudData(string key, string stringValue)
-    {
-        this.key = key;
-        this.stringValue = stringValue;
-    }
 }
 
 public enum IOSDialogResult

@@ -4,8 +4,7 @@ using UnityEngine;
 
 public class IronSource
 {
-    static readonly IronSource agent = new IronSource();
-    public static IronSource Agent { get { return agent; } }
+    public static IronSource Agent { get; } = new IronSource();
 
     public void init(string appKey)
     {

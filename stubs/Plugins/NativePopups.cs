@@ -5,20 +5,15 @@ using UnityEngine;
 public abstract class MNPopup
 {
     public delegate void MNPopupAction();
-
-    protected string title;
-    protected string message;
-
-    /// <summary>Calls the listener of that button and closes the popup; false when the popup has no such button.</summary>
-    internal abstract bool Answer(string button);
 }
 
 public class MNRateUsPopup : MNPopup
 {
+    readonly string title;
+    readonly string message;
     readonly string rateUs;
     readonly string declined;
     readonly string remind;
-    string appUrl;
 
     MNPopupAction onRateUs;
     MNPopupAction onDecline;
@@ -36,7 +31,6 @@ public class MNRateUsPopup : MNPopup
 
     public void SetAndroidAppUrl(string url)
     {
-        appUrl = url;
     }
 
     public void AddDeclineListener(MNPopupAction callback) { onDecline += callback; }
@@ -46,27 +40,25 @@ public class MNRateUsPopup : MNPopup
 
     public void Show()
     {
-        Debug.Log("[NativePopup] " + title + ": " + message + " [rate|no|later] (rate='" + rateUs + "' no='" + declined + "' later='" + remind + "')");
-        NativePopupHost.SetOpen(this);
+        Debug.Log("[NativePopup] " + title + ": " + message + " [ok|no|later|dismiss] (ok='" + rateUs + "' no='" + declined + "' later='" + remind + "')");
+        NativePopupHost.Open = this;
     }
 
-    internal override bool Answer(string button)
+    /// <summary>Calls the listener of that button and closes the popup; false when the popup has no such button.</summary>
+    internal bool Answer(string button)
     {
         MNPopupAction action;
         switch (button)
         {
             case "ok":
-            case "rate":
                 action = onRateUs;
-                Debug.Log("[NativePopup] answered rate");
+                Debug.Log("[NativePopup] answered ok");
                 break;
             case "no":
-            case "decline":
                 action = onDecline;
                 Debug.Log("[NativePopup] answered no");
                 break;
             case "later":
-            case "remind":
                 action = onRemind;
                 Debug.Log("[NativePopup] answered later");
                 break;
@@ -77,25 +69,20 @@ public class MNRateUsPopup : MNPopup
             default:
                 return false;
         }
-        NativePopupHost.SetOpen(null);
+        NativePopupHost.Open = null;
         action?.Invoke();
         return true;
     }
 }
 
-/// <summary>The host's hook: the native popup that is open, and answering it.</summary>
+/// <summary>The host's hook: answering the native popup that is open.</summary>
 public static class NativePopupHost
 {
-    public static MNPopup Open { get; private set; }
-
-    internal static void SetOpen(MNPopup popup)
-    {
-        Open = popup;
-    }
+    internal static MNRateUsPopup Open;
 
     /// <summary>
-    /// Answers the open popup with "ok"/"rate", "no"/"decline", "later"/"remind" or "dismiss": calls that button's
-    /// listener and closes the popup. False when no popup is open or it has no such button.
+    /// Answers the open popup with "ok", "no", "later" or "dismiss": calls that button's listener and closes the
+    /// popup. False when no popup is open or it has no such button.
     /// </summary>
     public static bool Answer(string button)
     {
@@ -104,9 +91,9 @@ public static class NativePopupHost
             Debug.Log("[NativePopup] no popup is open");
             return false;
         }
-        if (!Open.Answer(button.Trim().ToLowerInvariant()))
+        if (!Open.Answer(button))
         {
-            Debug.Log("[NativePopup] no button '" + button + "' (rate|no|later|dismiss)");
+            Debug.Log("[NativePopup] no button '" + button + "' (ok|no|later|dismiss)");
             return false;
         }
         return true;

@@ -1,5 +1,5 @@
 // Stand-in for the Google Play Games plug-in (GooglePlayGames, .BasicApi, .BasicApi.SavedGame): sign-in succeeds at once
-// as a local player (id and name "local-player", or env GAME_PLAYER); scores and achievement progress are kept in memory
+// as a local player (id and name "local-player"); scores and achievement progress are kept in memory
 // and written to the log; saved games are files in EngineHost.CloudFolder, so two data folders that share a cloud folder
 // are two devices of one player. Callbacks are called at once, inside the call.
 using System;
@@ -16,32 +16,16 @@ namespace GooglePlayGames
 {
     public class PlayGamesPlatform : ISocialPlatform
     {
-        static PlayGamesPlatform instance;
-
-        readonly PlayGamesLocalUser user;
+        readonly PlayGamesLocalUser user = new PlayGamesLocalUser();
         readonly SavedGameFiles savedGame = new SavedGameFiles();
         readonly Dictionary<string, long> leaderboards = new Dictionary<string, long>();
         readonly Dictionary<string, double> achievements = new Dictionary<string, double>();
 
-        PlayGamesPlatform()
-        {
-            string player = Environment.GetEnvironmentVariable("GAME_PLAYER");
-            user = new PlayGamesLocalUser(string.IsNullOrEmpty(player) ? "local-player" : player);
-        }
-
-        public static PlayGamesPlatform Instance
-        {
-            get
-            {
-                if (instance == null)
-                    instance = new PlayGamesPlatform();
-                return instance;
-            }
-        }
+        public static PlayGamesPlatform Instance { get; } = new PlayGamesPlatform();
 
         public static void InitializeInstance(PlayGamesClientConfiguration configuration)
         {
-            Debug.Log("[PlayGames] initialized (saved games " + (configuration.SavedGamesEnabled ? "on" : "off") + ")");
+            Debug.Log("[PlayGames] initialized");
         }
 
         public static PlayGamesPlatform Activate()
@@ -53,17 +37,11 @@ namespace GooglePlayGames
 
         public ISavedGameClient SavedGame { get { return savedGame; } }
 
-        /// <summary>Best score reported to each leaderboard.</summary>
-        public IReadOnlyDictionary<string, long> Leaderboards { get { return leaderboards; } }
-
-        /// <summary>Highest progress (percent) reported to each achievement.</summary>
-        public IReadOnlyDictionary<string, double> Achievements { get { return achievements; } }
-
         public ILocalUser localUser { get { return user; } }
 
         public void SignOut()
         {
-            user.SetAuthenticated(false);
+            user.authenticated = false;
             Debug.Log("[PlayGames] signed out");
         }
 
@@ -107,22 +85,9 @@ namespace GooglePlayGames
     /// <summary>The signed-in player: always signs in at once.</summary>
     public class PlayGamesLocalUser : ILocalUser
     {
-        bool authenticatedValue;
-
-        public PlayGamesLocalUser(string playerId)
-        {
-            id = playerId;
-            userName = playerId;
-        }
-
-        public string id { get; private set; }
-        public string userName { get; private set; }
-        public bool authenticated { get { return authenticatedValue; } }
-
-        internal void SetAuthenticated(bool value)
-        {
-            authenticatedValue = value;
-        }
+        public string id { get { return "local-player"; } }
+        public string userName { get { return id; } }
+        public bool authenticated { get; internal set; }
 
         public void Authenticate(Action<bool> callback)
         {
@@ -131,7 +96,7 @@ namespace GooglePlayGames
 
         public void Authenticate(Action<bool, string> callback)
         {
-            authenticatedValue = true;
+            authenticated = true;
             Debug.Log("[PlayGames] signed in as " + userName);
             callback?.Invoke(true, userName);
         }
@@ -142,27 +107,21 @@ namespace GooglePlayGames.BasicApi
 {
     public enum DataSource
     {
-        ReadCacheOrNetwork,
-        ReadNetworkOnly
+        ReadCacheOrNetwork
     }
 
     public struct PlayGamesClientConfiguration
     {
-        public bool SavedGamesEnabled { get; private set; }
-
         public class Builder
         {
-            bool savedGames;
-
             public Builder EnableSavedGames()
             {
-                savedGames = true;
                 return this;
             }
 
             public PlayGamesClientConfiguration Build()
             {
-                return new PlayGamesClientConfiguration { SavedGamesEnabled = savedGames };
+                return new PlayGamesClientConfiguration();
             }
         }
     }
@@ -172,18 +131,12 @@ namespace GooglePlayGames.BasicApi.SavedGame
 {
     public enum ConflictResolutionStrategy
     {
-        UseLongestPlaytime,
-        UseOriginal,
-        UseUnmerged
+        UseOriginal
     }
 
     public enum SavedGameRequestStatus
     {
-        Success = 1,
-        TimeoutError = -1,
-        InternalError = -2,
-        AuthenticationError = -3,
-        BadInputError = -4
+        Success
     }
 
     public interface ISavedGameMetadata

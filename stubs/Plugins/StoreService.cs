@@ -7,16 +7,16 @@ namespace Store
     public static class StoreService
     {
         /// <summary>Set only by a test, through SetPayForTests; nothing in the game, the host or the settings sets it.</summary>
-        public static bool PayForTests { get; private set; }
+        static bool payForTests;
 
         public static void SetPayForTests(bool pay)
         {
-            PayForTests = pay;
+            payForTests = pay;
         }
 
         public static void Purchase(string productId, Action<string> onPaid, Action<string> onFailed)
         {
-            if (PayForTests)
+            if (payForTests)
             {
                 string transactionId = "test-" + Guid.NewGuid().ToString("N");
                 Debug.Log("[Store] purchase " + productId + " paid by a test: " + transactionId);

@@ -1,7 +1,7 @@
 // Stand-in for the VSGIF recorder plug-in (AppAdvisory.VSGIF): while recording, GIFElement keeps one frame every
-// 1/framePerSecond seconds of game time (a Texture2D of width x m_Height read from the camera's target texture, or a
-// plain frame when the camera has none), the last bufferSeconds of them; Save writes a real GIF of those frames to
-// EngineHost.DataFolder/<filename>; sharing is written to the log.
+// 1/framePerSecond seconds of game time (a plain Texture2D of width x m_Height: nothing is drawn), the last
+// BufferSeconds of them; Save writes a real GIF of those frames to EngineHost.DataFolder/<filename>; sharing is
+// written to the log.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,12 +21,13 @@ namespace AppAdvisory.VSGIF
     {
         public int width = 200;
         public int framePerSecond = 10;
-        /// <summary>How many seconds of the latest frames are kept while recording.</summary>
-        public float bufferSeconds = 6f;
     }
 
     public class GIFElement : MonoBehaviour
     {
+        /// <summary>How many seconds of the latest frames are kept while recording.</summary>
+        const float BufferSeconds = 6f;
+
         public List<Texture2D> m_listText = new List<Texture2D>();
         public GifSettings gifSettings = new GifSettings();
         /// <summary>Frame height; 0 means the width's share of the screen's aspect, set in Awake.</summary>
@@ -72,34 +73,13 @@ namespace AppAdvisory.VSGIF
             if (sinceLastFrame > FrameInterval)
                 sinceLastFrame = 0f;
 
-            m_listText.Add(CaptureFrame());
-            int keep = Mathf.Max(1, (int)(gifSettings.bufferSeconds * gifSettings.framePerSecond));
+            m_listText.Add(new Texture2D(gifSettings.width, m_Height, TextureFormat.RGB24, false));
+            int keep = Mathf.Max(1, (int)(BufferSeconds * gifSettings.framePerSecond));
             while (m_listText.Count > keep)
             {
                 Destroy(m_listText[0]);
                 m_listText.RemoveAt(0);
             }
-        }
-
-        Texture2D CaptureFrame()
-        {
-            var frame = new Texture2D(gifSettings.width, m_Height, TextureFormat.RGB24, false);
-            Camera cam = GetComponent<Camera>();
-            if (cam == null)
-                cam = Camera.main;
-            if (cam != null && cam.targetTexture != null)
-            {
-                // The camera's target may be larger than the GIF (the game renders at twice its size): scale it down.
-                var scaled = new RenderTexture(gifSettings.width, m_Height, 0, RenderTextureFormat.ARGB32);
-                Graphics.Blit(cam.targetTexture, scaled);
-                RenderTexture before = RenderTexture.active;
-                RenderTexture.active = scaled;
-                frame.ReadPixels(new Rect(0f, 0f, gifSettings.width, m_Height), 0, 0);
-                frame.Apply();
-                RenderTexture.active = before;
-                Destroy(scaled);
-            }
-            return frame;
         }
 
         static string PathOf(string filename)

@@ -1,7 +1,7 @@
 // Stand-in for the iTween tweening plug-in: MoveTo, MoveFrom and ScaleTo really move or scale the target over the
 // "time" they are given. Each tween is an iTween component on the target, advanced in Update with Time.deltaTime
-// and its ease function; a new tween of the same kind (move or scale) on a target replaces the running one, and Stop
-// removes every tween of the target.
+// and eased out exponentially (easeOutExpo, the one ease the game asks for); a new tween of the same kind (move or
+// scale) on a target replaces the running one, and Stop removes every tween of the target.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,26 +11,13 @@ public class iTween : MonoBehaviour
 {
     public enum EaseType
     {
-        linear,
-        easeInQuad,
-        easeOutQuad,
-        easeInOutQuad,
-        easeInCubic,
-        easeOutCubic,
-        easeInOutCubic,
-        easeInSine,
-        easeOutSine,
-        easeInOutSine,
-        easeInExpo,
-        easeOutExpo,
-        easeInOutExpo
+        easeOutExpo
     }
 
     public enum LoopType
     {
         none,
-        loop,
-        pingPong
+        loop
     }
 
     enum Kind
@@ -48,13 +35,11 @@ public class iTween : MonoBehaviour
     bool fromGiven;
     float duration;
     float delay;
-    EaseType easeType;
     LoopType loopType;
 
     bool started;
     bool stopped;
     float elapsed;
-    bool reverse;
 
     public static Hashtable Hash(params object[] args)
     {
@@ -70,9 +55,15 @@ public class iTween : MonoBehaviour
 
     public static void Stop(GameObject target)
     {
+        Stop(target, null);
+    }
+
+    /// <summary>Removes the target's tweens of that kind (every kind when null), and tweens whose object is gone.</summary>
+    static void Stop(GameObject target, Kind? kind)
+    {
         foreach (var t in tweens.ToArray())
         {
-            if (t == null || t.gameObject == target)
+            if (t == null || (t.gameObject == target && (kind == null || t.kind == kind)))
                 t.Remove();
         }
     }
@@ -94,20 +85,15 @@ public class iTween : MonoBehaviour
 
     static void Launch(GameObject target, Kind kind, Hashtable args, bool tweenBack)
     {
-        foreach (var t in tweens.ToArray())
-        {
-            if (t == null || (t.gameObject == target && t.kind == kind))
-                t.Remove();
-        }
+        Stop(target, kind);
 
         var tween = target.AddComponent<iTween>();
         tween.kind = kind;
         tween.isLocal = args.ContainsKey("islocal") && (bool)args["islocal"];
         tween.to = (Vector3)args[kind == Kind.Move ? "position" : "scale"];
-        tween.duration = args.ContainsKey("time") ? Convert.ToSingle(args["time"]) : 1f;
+        tween.duration = Convert.ToSingle(args["time"]);
         tween.delay = args.ContainsKey("delay") ? Convert.ToSingle(args["delay"]) : 0f;
-        tween.easeType = args.ContainsKey("easeType") ? ParseEnum<EaseType>(args["easeType"]) : EaseType.easeOutExpo;
-        tween.loopType = args.ContainsKey("loopType") ? ParseEnum<LoopType>(args["loopType"]) : LoopType.none;
+        tween.loopType = (LoopType)args["loopType"];
 
         if (tweenBack)
         {
@@ -118,13 +104,6 @@ public class iTween : MonoBehaviour
             tween.Apply(tween.from);
         }
         tweens.Add(tween);
-    }
-
-    static T ParseEnum<T>(object value) where T : struct
-    {
-        if (value is T)
-            return (T)value;
-        return (T)Enum.Parse(typeof(T), value.ToString());
     }
 
     Vector3 Current
@@ -149,8 +128,7 @@ public class iTween : MonoBehaviour
 
     void Remove()
     {
-        stopped = true;
-        tweens.Remove(this);
+        OnDestroy();
         if (this != null)
             Destroy(this);
     }
@@ -183,49 +161,20 @@ public class iTween : MonoBehaviour
         }
 
         float t = duration > 0f ? Mathf.Clamp(elapsed / duration, 0f, 1f) : 1f;
-        float eased = Ease(easeType, reverse ? 1f - t : t);
+        float eased = t >= 1f ? 1f : 1f - Mathf.Pow(2f, -10f * t);
         Apply(from + (to - from) * eased);
 
         if (t < 1f)
             return;
 
-        switch (loopType)
+        if (loopType == LoopType.loop)
         {
-            case LoopType.loop:
-                elapsed = 0f;
-                Apply(from);
-                break;
-            case LoopType.pingPong:
-                elapsed = 0f;
-                reverse = !reverse;
-                break;
-            default:
-                Remove();
-                break;
+            elapsed = 0f;
+            Apply(from);
         }
-    }
-
-    static float Ease(EaseType type, float t)
-    {
-        switch (type)
+        else
         {
-            case EaseType.linear: return t;
-            case EaseType.easeInQuad: return t * t;
-            case EaseType.easeOutQuad: return t * (2f - t);
-            case EaseType.easeInOutQuad: return t < 0.5f ? 2f * t * t : -1f + (4f - 2f * t) * t;
-            case EaseType.easeInCubic: return t * t * t;
-            case EaseType.easeOutCubic: { float u = t - 1f; return u * u * u + 1f; }
-            case EaseType.easeInOutCubic: return t < 0.5f ? 4f * t * t * t : (t - 1f) * (2f * t - 2f) * (2f * t - 2f) + 1f;
-            case EaseType.easeInSine: return 1f - (float)Math.Cos(t * Math.PI / 2);
-            case EaseType.easeOutSine: return (float)Math.Sin(t * Math.PI / 2);
-            case EaseType.easeInOutSine: return -0.5f * ((float)Math.Cos(Math.PI * t) - 1f);
-            case EaseType.easeInExpo: return t <= 0f ? 0f : Mathf.Pow(2f, 10f * (t - 1f));
-            case EaseType.easeOutExpo: return t >= 1f ? 1f : 1f - Mathf.Pow(2f, -10f * t);
-            case EaseType.easeInOutExpo:
-                if (t <= 0f) return 0f;
-                if (t >= 1f) return 1f;
-                return t < 0.5f ? 0.5f * Mathf.Pow(2f, 20f * t - 10f) : 1f - 0.5f * Mathf.Pow(2f, -20f * t + 10f);
-            default: return t;
+            Remove();
         }
     }
 }

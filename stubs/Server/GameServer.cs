@@ -137,7 +137,7 @@ public static class GameServer
 
     static JsonObject ParseObject(string body)
     {
-        return string.IsNullOrEmpty(body) ? new JsonObject() : JsonNode.Parse(body).AsObject();
+        return JsonNode.Parse(body).AsObject();
     }
 
     /// <summary>
@@ -193,7 +193,6 @@ public static class GameServer
     {
         byte[] bytes = Encoding.UTF8.GetBytes(text);
         response.StatusCode = status;
-        response.ContentType = text.StartsWith("{") ? "application/json" : "text/plain";
         response.ContentLength64 = bytes.Length;
         response.OutputStream.Write(bytes, 0, bytes.Length);
         response.OutputStream.Close();
