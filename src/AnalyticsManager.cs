@@ -302,7 +302,7 @@ public class AnalyticsManager : MonoBehaviour
     {
         // NOTE : 지역화 되지 않은 스트링 사용했으므로 이 후에 스트링 키 형식이 바뀌면 분석팀에서 수정해 줄 수 있도록 알려줘야 함
 
-        GameAnalytics.traceEvent("STAGE_CLAER", "STAGE_CLAER_MAIN", themeName, stageIdx.ToString(), (double)moveCount, UserData.Instance.LevelForAnalytics);
+        GameAnalytics.traceEvent("STAGE_CLEAR", "STAGE_CLEAR_MAIN", themeName, stageIdx.ToString(), (double)moveCount, UserData.Instance.LevelForAnalytics);
 
         string cleandThemeName = themeName.Replace(' ', '_').ToLower();
         string progression1 = $"theme_{cleandThemeName}";
@@ -332,7 +332,7 @@ public class AnalyticsManager : MonoBehaviour
     {
         // NOTE : 지역화 되지 않은 스트링 사용했으므로 이 후에 스트링 키 형식이 바뀌면 분석팀에서 수정해 줄 수 있도록 알려줘야 함
 
-        GameAnalytics.traceEvent("STAGE_CLAER", "STAGE_CLAER_DAILY", themeName, stageIdx.ToString(), (double)score, UserData.Instance.LevelForAnalytics);
+        GameAnalytics.traceEvent("STAGE_CLEAR", "STAGE_CLEAR_DAILY", themeName, stageIdx.ToString(), (double)score, UserData.Instance.LevelForAnalytics);
 
         GameAnalyticsSDK.GameAnalytics.NewDesignEvent(string.Format("daily:stage_{0:000}:complete", stageIdx), time);
 
@@ -342,10 +342,8 @@ public class AnalyticsManager : MonoBehaviour
                                                              SetEventValue(time).
                                                              SetCustomMetric(1, moveCount));
 
-        // Completion is reported to Firebase under "daily_start", the same name used when the
-        // daily stage begins. Here stageMove goes in the difficulty slot, and move and value are
-        // added.
-        FirebaseAnalytics.LogEvent("daily_start", new Parameter("date", dateStr), new Parameter("difficulty", stageMove), new Parameter("move", moveCount), new Parameter("value", time));
+        // Here stageMove goes in the difficulty slot, and move and value are added.
+        FirebaseAnalytics.LogEvent("daily_complete", new Parameter("date", dateStr), new Parameter("difficulty", stageMove), new Parameter("move", moveCount), new Parameter("value", time));
     }
 
     #endregion

@@ -111,6 +111,9 @@ public class ButtonUI : BaseUI
 	{
 		if (effectAnim)
 			effectAnim.Play(ButtonEffectHideAnimName);
+		// HideAwake runs this from Awake, before Start looks the button up.
+		if (button == null)
+			button = GetComponentInChildren<Button>();
 		button.gameObject.SetActive(false);
 	}
 

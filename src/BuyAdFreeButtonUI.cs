@@ -29,6 +29,8 @@ public class BuyAdFreeButtonUI : BaseUI
 	public override void ShowAnim()
 	{
 		if (isShow) return;
+		// A hide still running would switch the object off again.
+		StopAllCoroutines();
 		gameObject.SetActive(true);
 
 		if (anim)

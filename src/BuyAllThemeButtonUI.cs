@@ -43,6 +43,8 @@ public class BuyAllThemeButtonUI : BaseUI
     {
         if (isShow)
             return;
+        // A hide still running would switch the object off again.
+        StopAllCoroutines();
         gameObject.SetActive(true);
         if (anim)
             anim.Play("BuyTheme_Show");

@@ -50,6 +50,8 @@ public class BuyThemeButtonUI : BaseUI
     {
         if (isShow)
             return;
+        // A hide still running would switch the object off again.
+        StopAllCoroutines();
         gameObject.SetActive(true);
         if (anim)
             anim.Play("BuyTheme_Show");

@@ -40,6 +40,16 @@ public class DailyPuzzleUI : BaseUI
         DailyShareButton.SetDel(OnClickedShareButton);
     }
 
+    void OnDestroy()
+    {
+        DailyPuzzleManager.ScoreChanged -= Init;
+        DailyPuzzleManager.RankChanged -= UpdateRank;
+        DailyPuzzleManager.TotalCountChanged -= UpdatePercent;
+        DailyPuzzleManager.WorldAverageChanged -= UpdateWorldAverage;
+        DailyPuzzleManager.FirstScoreChanged -= UpdateFirstScore;
+        DailyPuzzleManager.ClearCountChanged -= UpdateClearRate;
+    }
+
     public override void ShowAnim()
     {
         // The share button appears only if there is a valid score (0 < Score < max) and the panel

@@ -625,6 +625,11 @@ public class GamePlayer : MonoBehaviour {
             {
                 ShowHintObj();
             }
+            // Pause stopped the recording of a daily.
+            if (StageInfo.mode == GameMode.Daily && GifManager.IsOn)
+            {
+                GifManager.Instance.StartRecord();
+            }
 
             AudioManager.Instance.PlayGameBGM(StageInfo.mode);
 
@@ -1238,7 +1243,7 @@ public class GamePlayer : MonoBehaviour {
         shineBlock = blocks[blockIdx];
         shineBlock.HintShine();
         iTween.MoveTo(hintObj, iTween.Hash("position"
-            , start + dir, "islocal", true,"time", 1f, "easyType", "easeInOutExpo", "loopType", iTween.LoopType.loop,"delay",0.1));
+            , start + dir, "islocal", true,"time", 1f, "easeType", "easeInOutExpo", "loopType", iTween.LoopType.loop,"delay",0.1));
     }
 
     void ClearHintObj()

@@ -243,6 +243,8 @@ public class GameUI : BaseUI
     /// </summary>
     public void UpdateUndoButton()
     {
+        // The label may be rewritten below, so the timer is drawn again next time.
+        prevUndoSecond = -1;
         if (GameIAPManager.IsUndoFree)
         {
             UndoCountText.gameObject.SetActive(false);
@@ -268,6 +270,7 @@ public class GameUI : BaseUI
 
     public void UpdateHintButton()
     {
+        prevHintSecond = -1;
         if (GameIAPManager.IsHintFree)
         {
             HintCountText.gameObject.SetActive(false);

@@ -31,7 +31,9 @@ public class GifPreview : MonoBehaviour
 
     private void OnEnable()
     {
-        StartCoroutine(AnimTextures());
+        // Awake's Destroy takes effect only at the end of the frame.
+        if (gifElement != null)
+            StartCoroutine(AnimTextures());
     }
 
     private void OnDisable()

@@ -134,7 +134,7 @@ public class LanguageManager : MonoBehaviour
         Instance = this;
     }
 
-    void Ondestroy ()
+    void OnDestroy ()
     {
         Instance = null;
     }

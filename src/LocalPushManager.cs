@@ -35,13 +35,13 @@ public class LocalPushManager
 
     private static void SetDailyPushTime(DateTime time)
     {
-        var str = time.ToString(DateTimePattern);
+        var str = time.ToString(DateTimePattern, System.Globalization.CultureInfo.InvariantCulture);
         PlayerPrefs.SetString(DailyPushTimeKey, str);
     }
 
     private static void SetGiftPushTime(DateTime time)
     {
-        var str = time.ToString(DateTimePattern);
+        var str = time.ToString(DateTimePattern, System.Globalization.CultureInfo.InvariantCulture);
         PlayerPrefs.SetString(GiftPushTimeKey, str);
     }
 

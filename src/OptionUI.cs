@@ -47,6 +47,10 @@ public class OptionUI : BaseUI
 
     public void OnClickedLanguageButton()
     {
+        if (isAnim)
+        {
+            return;
+        }
         StartCoroutine(ShowLanguageUI());
     }
 

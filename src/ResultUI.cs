@@ -316,6 +316,9 @@ public class ResultUI : MonoBehaviour
 
         yield return new WaitForSeconds(delay);
 
+        // A HideAnim during the wait leaves the buttons hidden.
+        if (!lastClearShow) yield break;
+
         if(info.mode == GameMode.Tutorial)
         {
             TutoNextButton.ShowAnim();

@@ -18,14 +18,11 @@ public struct LineConfig {
         return BlockCount (blockConfig);
     }
 
-    /// <summary>
-    /// THREE is caught by the first check, so the later THREE branch is never reached.
-    /// </summary>
     public static int BlockCount(BlockConfig config) {
         if (config == BlockConfig.NONE) {
             return 0;    
         }
-        if (config == BlockConfig.TWO || config == BlockConfig.THREE || config == BlockConfig.GOAL) {
+        if (config == BlockConfig.TWO || config == BlockConfig.GOAL) {
             return 1;
         }
         if (config == BlockConfig.THREE) {

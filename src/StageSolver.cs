@@ -154,7 +154,8 @@ public class StageSolver
 			{
 				StateForHint hint = asset.otherStates[j];
 				hash = hint.stateHash;
-				solutionHash2.Add(hash, new Int3(j, 0, 0));
+				if (!solutionHash2.ContainsKey(hash))
+					solutionHash2.Add(hash, new Int3(j, 0, 0));
 				for (int i = 0; i < hint.solution.Count - 1; i++)
 				{
 					Move move = hint.solution[i];
@@ -497,7 +498,7 @@ public class StageSolver
 					{
 						Move mv = result.solution[i];
 						bool erase = false;
-						for (int j = i; j < result.solution.Count; j++)
+						for (int j = i + 1; j < result.solution.Count; j++)
 						{
 							if (result.solution[j].index == mv.index)
 							{

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Lazily created singleton that survives scene loads. It tracks the offset between the device
-/// clock and the time a server reports, and flags the daily reset when the weekday changes.
+/// clock and the time a server reports, and flags the daily reset when the date changes.
 /// </summary>
 public class TimeManager : MonoBehaviour
 {
@@ -92,6 +92,9 @@ public class TimeManager : MonoBehaviour
 
 			if (!SyncNow)
 			{
+				// Read before a resync below falls back to the device clock, so both sides of the
+				// date check are synced times.
+				DateTime syncTime = SynchronizedTime;
 				TimeSpan diff = now - prevFrameTime;
 				if (diff.TotalSeconds < 0 || diff.TotalSeconds > syncOverSeconds)
 				{
@@ -102,14 +105,12 @@ public class TimeManager : MonoBehaviour
 					});
 				}
 
-				// Only the weekday is compared, so a resume exactly one week later does not set
-				// the reset flag.
-				if(SynchronizedTime.DayOfWeek != prevFrameSyncTime.DayOfWeek)
+				if(syncTime.Date != prevFrameSyncTime.Date)
 				{
 					needReset = true; 
 				}
 
-				prevFrameSyncTime = SynchronizedTime;
+				prevFrameSyncTime = syncTime;
 			}
 
 			// The reset waits until the UI allows it, and the flag stays set until then.

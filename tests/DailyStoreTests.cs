@@ -66,7 +66,7 @@ public class DailyStoreTests
     static string SeedPlayer(int stageIndex, params string[] records)
     {
         string dir = Path.Combine(Path.GetTempPath(), "dailystore-" + Guid.NewGuid().ToString("N"));
-        var data = new UserData.SaveData { tutorialStep = 2 };
+        var data = new UserData.SaveData { tutorialStep = 2, firstDailyState = (int)FirstDailyState.Not_Shown };
         foreach (string r in records)
         {
             string[] nameExtra = r.Split('+');
@@ -126,13 +126,19 @@ public class DailyStoreTests
         board.Load("....\t....\t....\t....\n....\t....\t....\t....\n....\t....\t....\t....\n**..\t....\t....\t....\n");
         WithPrefs(dir, () => StageManager.SaveDailyPuzzleRemainStage(today, board.Save()));
 
+        // Given up once (the board is kept) and played on.
         string daily = HostRun.Run("wait 3\nclick " + Center + "DailyPuzzleButton/Button\nwait 6\nshow\nclick " + Center +
-            "DailyPuzzleButton/Button\nwait 3\nmove 0 2\nwait 8\nclick Canvas/MainUI/dailyResultUI/ShareButton/Button\n" +
+            "DailyPuzzleButton/Button\nwait 3\nkey Escape\nwait 1\nclick Canvas/MainUI/CommonPopupUI/OKButton/Button\nwait 2\n" +
+            "click " + Center + "DailyPuzzleButton/Button\nwait 3\nmove 0 2\nwait 8\nclick Canvas/MainUI/dailyResultUI/ShareButton/Button\n" +
             "click Canvas/MainUI/dailyResultUI/CheckButton/Button\nwait 3\nshow\nquit", dir);
         string panel = daily.Substring(daily.IndexOf("> show"));
         Assert.Matches("InfoDifficultyText: \"(NORMAL|HARD)\"", panel);
         Assert.Contains("TimeText: \"-\"", panel);
         Assert.Contains("/daily/record", daily);
+        Assert.Contains("[Firebase] LogEvent daily_complete", daily);
+        Assert.Contains("[Firebase] SetUserProperty first_daily=cleared", daily);
+        // The recording paused at the give-up goes on when play does.
+        Assert.Matches(@"\[GIF\] recording paused[\s\S]*\[GIF\] recording \d+x\d+", daily);
         Assert.Contains("[GIF] share ", daily);
         Assert.True(File.Exists(Path.Combine(dir, string.Format(RushHourHelper.DailyGifFilenameFormat, today))));
         string result = daily.Substring(daily.LastIndexOf("> show"));

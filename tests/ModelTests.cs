@@ -24,6 +24,13 @@ public class ModelTests
         "....\t....\t....\t....\n" +
         "**a.\t..a.\t..bb\t....\n";
 
+    // TwoBlockers with 'c' (along x) in the far layer z=3, out of everyone's way.
+    const string TwoBlockersAndAFreeBlock =
+        "cc..\t....\t....\t....\n" +
+        "....\t....\t....\t....\n" +
+        "....\t....\t....\t....\n" +
+        "**a.\t..a.\t..bb\t....\n";
+
     static StageData Load(string text)
     {
         var data = new StageData();
@@ -81,30 +88,87 @@ public class ModelTests
         Assert.Equal(3, StageSolver.SolveStage(Load(TwoBlockers)).moveCount);
     }
 
-    [Fact]
-    public void SolveStageInGameFinishesFromAStateOnTheStoredSolution()
+    static StageAsset Asset(string layout)
     {
         var asset = ScriptableObject.CreateInstance<StageAsset>();
-        asset.stage = TwoBlockers;
-        SolveResult best = StageSolver.SolveStage(Load(TwoBlockers));
+        asset.stage = layout;
+        SolveResult best = StageSolver.SolveStage(Load(layout));
         asset.solution = best.solution;
         asset.move = best.moveCount;
         asset.otherStates = new List<StateForHint>();
+        return asset;
+    }
 
-        // The board after the first stored move.
-        var stage = new Stage(Load(TwoBlockers));
-        stage.SetStateHash(StageSolver.HashMove(stage.GetStateHash(), best.solution[0], stage.HASH_BASE));
-        StageData midway = stage.ToStageData();
+    /// <summary>The board of the layout after the moves.</summary>
+    static StageData After(string layout, params Move[] moves)
+    {
+        var stage = new Stage(Load(layout));
+        foreach (Move move in moves)
+            stage.SetStateHash(StageSolver.HashMove(stage.GetStateHash(), move, stage.HASH_BASE));
+        return stage.ToStageData();
+    }
 
+    static SolveResult SolveInGame(StageData data, StageAsset asset)
+    {
         SolveResult found = default(SolveResult);
         bool called = false;
-        IEnumerator run = StageSolver.SolveStageInGame(midway, asset, r => { found = r; called = true; });
+        IEnumerator run = StageSolver.SolveStageInGame(data, asset, r => { found = r; called = true; });
         while (run.MoveNext()) { }
-
         Assert.True(called);
+        return found;
+    }
+
+    [Fact]
+    public void SolveStageInGameFinishesFromAStateOnTheStoredSolution()
+    {
+        StageAsset asset = Asset(TwoBlockers);
+        StageData midway = After(TwoBlockers, asset.solution[0]);
+
+        SolveResult found = SolveInGame(midway, asset);
+
         Assert.True(found.isClear);
         Assert.Equal(found.solution.Count, found.moveCount);
         Assert.True(ReplayClears(midway, found.solution));
+    }
+
+    [Fact]
+    public void SolveStageInGameTakesHintPathsThatShareAStartState()
+    {
+        StageAsset asset = Asset(TwoBlockers);
+        var start = new Stage(Load(TwoBlockers));
+        var hint = new StateForHint { stateHash = start.GetStateHash(), solution = asset.solution };
+        asset.otherStates.Add(hint);
+        asset.otherStates.Add(hint);
+
+        SolveResult found = SolveInGame(Load(TwoBlockers), asset);
+
+        Assert.True(found.isClear);
+        Assert.True(ReplayClears(Load(TwoBlockers), found.solution));
+    }
+
+    [Fact]
+    public void SolveStageInGameDropsAMoveTheClearDoesNotNeed()
+    {
+        // The free block slid two cells away from the stored start: moving it back is not needed.
+        StageAsset asset = Asset(TwoBlockersAndAFreeBlock);
+        int free = Load(TwoBlockersAndAFreeBlock).blocks.FindIndex(b => b.positions.Contains(new Int3(0, 0, 3)));
+        StageData moved = After(TwoBlockersAndAFreeBlock, new Move(free, 2));
+
+        SolveResult found = SolveInGame(moved, asset);
+
+        Assert.True(found.isClear);
+        Assert.Equal(3, found.moveCount);
+        Assert.DoesNotContain(found.solution, m => m.index == free);
+        Assert.True(ReplayClears(moved, found.solution));
+    }
+
+    [Fact]
+    public void ALineOfThreeCountsTwoBlocksAndALineOfTwoOrTheGoalOne()
+    {
+        Assert.Equal(0, LineConfig.BlockCount(BlockConfig.NONE));
+        Assert.Equal(1, LineConfig.BlockCount(BlockConfig.TWO));
+        Assert.Equal(1, LineConfig.BlockCount(BlockConfig.GOAL));
+        Assert.Equal(2, LineConfig.BlockCount(BlockConfig.THREE));
     }
 
     [Fact]

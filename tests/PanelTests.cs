@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -245,5 +246,56 @@ public class PanelTests
         Assert.Equal("지구 1", Text(Shows(again)[0], "TitleText"));
         Assert.Equal("데일리", Text(Shows(again)[0], "TextDaily"));
         Assert.Equal("음악", Text(Shows(again)[1], "MusicLabel"));
+    }
+
+    // ---------------------------------------------------------------- panels' own rules
+
+    static BaseUI WithClips<T>() where T : BaseUI
+    {
+        GameObject go = new GameObject(typeof(T).Name);
+        Animation clips = go.AddComponent<Animation>();
+        T ui = go.AddComponent<T>();
+        typeof(T).GetField("anim").SetValue(ui, clips);
+        return ui;
+    }
+
+    [Fact]
+    public void AStoreButtonShownAgainWhileItHidesStaysShown()
+    {
+        EngineHost.Reset();
+        foreach (BaseUI button in new[] { WithClips<BuyThemeButtonUI>(), WithClips<BuyAllThemeButtonUI>(), WithClips<BuyAdFreeButtonUI>() })
+        {
+            button.ShowAnim();
+            EngineHost.Run(1f);
+            button.HideAnim();
+            EngineHost.Frame();
+            button.ShowAnim();
+            EngineHost.Run(1f);
+
+            Assert.True(button.IsShow);
+            Assert.True(button.gameObject.activeSelf, button.GetType().Name);
+        }
+    }
+
+    [Fact]
+    public void OnlyTheDailyPanelOfTheLoadedSceneHearsTheDailyScores()
+    {
+        EngineHost.Reset();
+        EngineHost.DataFolder = Path.Combine(Path.GetTempPath(), "panels-" + Guid.NewGuid().ToString("N"));
+        Example.Scenes.Register();
+        EngineHost.LoadScene("Loading");
+        for (int load = 0; load < 2; load++)
+        {
+            if (load > 0) EngineHost.LoadScene("Game");
+            EngineHost.Run(3f);
+            // The panel starts when it is first shown.
+            MainUI.Instance.DailyPuzzleUI.gameObject.SetActive(true);
+            EngineHost.Frame();
+        }
+
+        var handlers = (Delegate)typeof(DailyPuzzleManager).GetField("ScoreChanged", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        DailyPuzzleUI panel = Assert.Single(handlers.GetInvocationList().Select(h => h.Target).OfType<DailyPuzzleUI>());
+        Assert.True(panel);
+        EngineHost.Reset();
     }
 }

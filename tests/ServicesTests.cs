@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using UnityEngine;
@@ -192,7 +194,7 @@ public class ServicesTests
         foreach (string line in new[] { "[Firebase] LogEvent stage_start", "[GameAnalytics] progression Start",
             "[Toast] traceEvent STAGE_START STAGE_START_MAIN", "[GAv4] event category=stage action=play",
             "[Firebase] LogEvent stage_complete", "[GameAnalytics] progression Complete",
-            "[Toast] traceEvent STAGE_CLAER STAGE_CLAER_MAIN", "[GAv4] event category=in-stage action=complete" })
+            "[Toast] traceEvent STAGE_CLEAR STAGE_CLEAR_MAIN", "[GAv4] event category=in-stage action=complete" })
             Assert.Contains(line, log);
         Assert.Contains("[NativePopup] answered later", log);
         Assert.Contains("[Toast] traceEvent REVIEW_POPUP LATER '9'", log);
@@ -252,5 +254,77 @@ public class ServicesTests
         Assert.Equal(0, iap.Result);
         Assert.Equal("fail", answers[2]);
         Assert.Equal("fail", answers[3]);
+    }
+
+    /// <summary>
+    /// The daily and gift reminders are stored and read back the same way on a device whose dates
+    /// are written otherwise (day.month.year).
+    /// </summary>
+    [Fact]
+    public void RemindersAreScheduledOnADeviceWithAnotherDateFormat()
+    {
+        NewPlayer();
+        var log = new List<string>();
+        Application.logMessageReceived += (message, stack, type) => log.Add(message);
+        new GameObject("LanguageManager").AddComponent<LanguageManager>().data = ScriptableObject.CreateInstance<LanguageData>();
+
+        CultureInfo device = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            LocalPushManager.PlayDailyFirst();
+            LocalPushManager.OpenBox();
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = device;
+        }
+
+        // The daily one, then both again when the gift one is added.
+        Assert.Equal(3, log.Count(l => l.StartsWith("[Notifications] scheduled")));
+    }
+
+    static void SetMember(object target, string name, object value)
+    {
+        const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        FieldInfo field = target.GetType().GetField(name, any);
+        if (field != null) field.SetValue(target, value);
+        else target.GetType().GetProperty(name, any).SetValue(target, value);
+    }
+
+    /// <summary>
+    /// The clock synced in the last frame: synced time runs offset ahead of the device's, the
+    /// last frame was gap ago and its synced time lastSynced.
+    /// </summary>
+    static void SyncedClock(TimeManager clock, TimeSpan offset, TimeSpan gap, Func<DateTime, DateTime> lastSynced)
+    {
+        SetMember(clock, "IsSync", true);
+        SetMember(clock, "SyncNow", false);
+        SetMember(clock, "DiffTime", offset);
+        SetMember(clock, "prevFrameTime", DateTime.Now - gap);
+        SetMember(clock, "prevFrameSyncTime", lastSynced(clock.SynchronizedTime));
+        clock.NeedReset = false;
+    }
+
+    /// <summary>
+    /// The daily reset comes with a new date, a week later too; a long frame gap whose resync
+    /// drops back to the device clock does not bring it when the synced time is already past midnight.
+    /// </summary>
+    [Fact]
+    public void TheDailyResetComesOnANewDateAndNotWithAResync()
+    {
+        NewPlayer();
+        TimeManager clock = TimeManager.Instance;
+        EngineHost.Frame();
+
+        SyncedClock(clock, DateTime.Today.AddDays(1).AddMinutes(1) - DateTime.Now, TimeSpan.FromMinutes(4), synced => synced);
+        EngineHost.Frame();
+        Assert.False(clock.IsSync);
+        Assert.False(clock.NeedReset);
+
+        // No main screen here: the flag stays up.
+        SyncedClock(clock, TimeSpan.Zero, TimeSpan.Zero, synced => synced.AddDays(-7));
+        EngineHost.Frame();
+        Assert.True(clock.NeedReset);
     }
 }

@@ -266,8 +266,9 @@ namespace SoldeFen
             BannerBottom.OnAdFailedToLoad += (sender, e) =>
             {
                 // bannerInit stays false, so the next ShowBanner calls InitBanner again and
-                // creates a new BannerView.
+                // creates a new BannerView; this one is released.
                 bannerShowOnLoad = true;
+                BannerBottom.Destroy();
                 Debug.Log("Banner load failed" + e.Message);
             };
 
