@@ -129,12 +129,14 @@ public class DailyStoreTests
         // Given up once (the board is kept) and played on.
         string daily = HostRun.Run("wait 3\nclick " + Center + "DailyPuzzleButton/Button\nwait 6\nshow\nclick " + Center +
             "DailyPuzzleButton/Button\nwait 3\nkey Escape\nwait 1\nclick Canvas/MainUI/CommonPopupUI/OKButton/Button\nwait 2\n" +
-            "click " + Center + "DailyPuzzleButton/Button\nwait 3\nmove 0 2\nwait 8\nclick Canvas/MainUI/dailyResultUI/ShareButton/Button\n" +
+            "click " + Center + "DailyPuzzleButton/Button\nwait 3\nmove 0 2\nwait 8\nshow\nclick Canvas/MainUI/dailyResultUI/ShareButton/Button\n" +
             "click Canvas/MainUI/dailyResultUI/CheckButton/Button\nwait 3\nshow\nquit", dir);
         string panel = daily.Substring(daily.IndexOf("> show"));
         Assert.Matches("InfoDifficultyText: \"(NORMAL|HARD)\"", panel);
         Assert.Contains("TimeText: \"-\"", panel);
         Assert.Contains("/daily/record", daily);
+        string cleared = daily.Substring(daily.IndexOf("> move 0 2"));
+        Assert.Contains("DailyResultUI Canvas/MainUI/dailyResultUI", cleared.Substring(0, cleared.IndexOf("> click")));
         Assert.Contains("[Firebase] LogEvent daily_complete", daily);
         Assert.Contains("[Firebase] SetUserProperty first_daily=cleared", daily);
         // The recording paused at the give-up goes on when play does.
