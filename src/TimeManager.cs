@@ -175,7 +175,7 @@ public class TimeManager : MonoBehaviour
 
         string dateStr = www.responseHeaders["DATE"];
 		DateTime serverTime;
-        if (DateTime.TryParse(dateStr, out serverTime))
+        if (DateTime.TryParse(dateStr, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out serverTime))
 		{
             SyncNow = false;
 

@@ -210,6 +210,17 @@ public class ServicesTests
         Assert.Equal(2, merged.tutorialStep);
     }
 
+    /// <summary>Points the game at a free port of this machine, where a server may be started.</summary>
+    static int ServerAddressOnAFreePort()
+    {
+        var port = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        port.Start();
+        int free = ((System.Net.IPEndPoint)port.LocalEndpoint).Port;
+        port.Stop();
+        EngineHost.ServerBaseUrl = "http://127.0.0.1:" + free;
+        return free;
+    }
+
     /// <summary>
     /// Frames until done, for at most 20 s of real time (the requests run on other threads).
     /// </summary>
@@ -231,11 +242,7 @@ public class ServicesTests
     public void VersionAndIapGetTheServersAnswersAndFailWithoutIt()
     {
         EngineHost.Reset();
-        var port = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        port.Start();
-        int free = ((System.Net.IPEndPoint)port.LocalEndpoint).Port;
-        port.Stop();
-        EngineHost.ServerBaseUrl = "http://127.0.0.1:" + free;
+        int free = ServerAddressOnAFreePort();
 
         string[] answers = new string[4];
         using (GameServer.Start(free))
@@ -326,5 +333,32 @@ public class ServicesTests
         SyncedClock(clock, TimeSpan.Zero, TimeSpan.Zero, synced => synced.AddDays(-7));
         EngineHost.Frame();
         Assert.True(clock.NeedReset);
+    }
+
+    /// <summary>The clock syncs on a device whose calendar is not the Gregorian one.</summary>
+    [Fact]
+    public void TheClockSyncsOnADeviceWithAnotherCalendar()
+    {
+        NewPlayer();
+        int free = ServerAddressOnAFreePort();
+
+        CultureInfo device = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+        bool? synced = null;
+        try
+        {
+            using (GameServer.Start(free))
+            {
+                TimeManager.Instance.Sync(() => synced = false, time => synced = true);
+                RunUntil(() => synced != null);
+            }
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = device;
+        }
+
+        Assert.True(synced);
+        Assert.True(TimeManager.Instance.IsSync);
     }
 }
