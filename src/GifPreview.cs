@@ -33,7 +33,9 @@ public class GifPreview : MonoBehaviour
     {
         // Awake's Destroy takes effect only at the end of the frame.
         if (gifElement != null)
+        {
             StartCoroutine(AnimTextures());
+        }
     }
 
     private void OnDisable()

@@ -317,7 +317,10 @@ public class ResultUI : MonoBehaviour
         yield return new WaitForSeconds(delay);
 
         // A HideAnim during the wait leaves the buttons hidden.
-        if (!lastClearShow) yield break;
+        if(!lastClearShow)
+        {
+            yield break;
+        }
 
         if(info.mode == GameMode.Tutorial)
         {

@@ -263,6 +263,21 @@ public class ServicesTests
         Assert.Equal("fail", answers[3]);
     }
 
+    /// <summary>Runs as on a device set to that culture.</summary>
+    static void OnADeviceIn(string culture, Action run)
+    {
+        CultureInfo device = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo(culture);
+        try
+        {
+            run();
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = device;
+        }
+    }
+
     /// <summary>
     /// The daily and gift reminders are stored and read back the same way on a device whose dates
     /// are written otherwise (day.month.year).
@@ -275,17 +290,11 @@ public class ServicesTests
         Application.logMessageReceived += (message, stack, type) => log.Add(message);
         new GameObject("LanguageManager").AddComponent<LanguageManager>().data = ScriptableObject.CreateInstance<LanguageData>();
 
-        CultureInfo device = CultureInfo.CurrentCulture;
-        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-        try
+        OnADeviceIn("de-DE", () =>
         {
             LocalPushManager.PlayDailyFirst();
             LocalPushManager.OpenBox();
-        }
-        finally
-        {
-            CultureInfo.CurrentCulture = device;
-        }
+        });
 
         // The daily one, then both again when the gift one is added.
         Assert.Equal(3, log.Count(l => l.StartsWith("[Notifications] scheduled")));
@@ -342,21 +351,15 @@ public class ServicesTests
         NewPlayer();
         int free = ServerAddressOnAFreePort();
 
-        CultureInfo device = CultureInfo.CurrentCulture;
-        CultureInfo.CurrentCulture = new CultureInfo("th-TH");
         bool? synced = null;
-        try
+        OnADeviceIn("th-TH", () =>
         {
             using (GameServer.Start(free))
             {
                 TimeManager.Instance.Sync(() => synced = false, time => synced = true);
                 RunUntil(() => synced != null);
             }
-        }
-        finally
-        {
-            CultureInfo.CurrentCulture = device;
-        }
+        });
 
         Assert.True(synced);
         Assert.True(TimeManager.Instance.IsSync);
